@@ -32,8 +32,8 @@ namespace Dallenex.Site.DAL {
                 string cmdText = "update [Unique] set";
                 cmdText += " [Value] = {0}";
                 cmdText += " where [Name] = '{1}'";
-                // A null Name skips ToSql, which would otherwise throw on null.
-                cmdText = String.Format(cmdText, info.Value, info.Name == null ? info.Name : Convert.ToSql(info.Name));
+                // The enum is written by its member name, as GetValue formats it.
+                cmdText = String.Format(cmdText, info.Value, info.Name.ToString());
                 _Data.ExecuteNonQuery(cmdText);
             } catch {
                 throw;

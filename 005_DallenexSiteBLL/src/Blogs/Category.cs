@@ -59,9 +59,9 @@ namespace Dallenex.Site.BLL.Blogs{
 					try
 					{
 						UniqueData ud = new UniqueData(data);
-						long unique = ud.GetValue(UniqueInfo.Table.Blog_Category);
+						long unique = ud.GetValue(UniqueInfo.Table.Category);
 						UniqueInfo info = new UniqueInfo();
-						info.Name = UniqueInfo.Table.Blog_Category;
+						info.Name = UniqueInfo.Table.Category;
 						info.Value = unique + 1;
 						ud.Update(info);
 						return unique;

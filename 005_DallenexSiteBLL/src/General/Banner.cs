@@ -58,9 +58,9 @@ namespace Dallenex.Site.BLL.General{
 					try
 					{
 						UniqueData ud = new UniqueData(data);
-						long unique = ud.GetValue(UniqueInfo.Table.General_Banner);
+						long unique = ud.GetValue(UniqueInfo.Table.Banner);
 						UniqueInfo info = new UniqueInfo();
-						info.Name = UniqueInfo.Table.General_Banner;
+						info.Name = UniqueInfo.Table.Banner;
 						info.Value = unique + 1;
 						ud.Update(info);
 						return unique;

@@ -151,9 +151,8 @@ namespace Dallenex.Site.BLL.Users
 				// too.
 				dal.Validation( value );
 
-				// The same value is looked up as an email, so value must be the email address that
-				// was validated.
-				Info.Users.User info = dal.GetUser( value, DAL.Users.User.Type.Email );
+				// The same value is looked up as the validation code.
+				Info.Users.User info = dal.GetUser( value, DAL.Users.User.Type.Code );
 
 				data.CommitTransaction();
 
@@ -401,7 +400,7 @@ namespace Dallenex.Site.BLL.Users
 		}
 
 		/// <summary>
-		/// type chooses which field value is matched against. Validation uses it with Email.
+		/// type chooses which field value is matched against. Validation uses it with Code.
 		/// </summary>
 		public Info.Users.User GetUser( string value, DAL.Users.User.Type type )
 		{

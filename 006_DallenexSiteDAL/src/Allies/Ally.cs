@@ -118,7 +118,7 @@ namespace Dallenex.Site.DAL.Allies {
                 // to all of them.
                 cmdText += " where ([Ally].[Status] = {0} or [Ally].[Status] = {1} or [Ally].[Status] = {2})";
                 cmdText += " order by [Ally].[Create] desc";
-                cmdText = String.Format(cmdText, (int) Dallenex.Site.Info.Status.Allies.Ally.Display, (int) Dallenex.Site.Info.Status.Allies.Ally.RecomDisplay, (int) Dallenex.Site.Info.Status.Allies.Ally.LinkDisplay);
+                cmdText = String.Format(cmdText, (int) Dallenex.Site.Info.Status.Ally.Normal, (int) Dallenex.Site.Info.Status.Ally.Validation, (int) Dallenex.Site.Info.Status.Ally.Lock);
                 OleDbDataReader reader = _Data.GetReader(cmdText);
                 Dallenex.Site.Info.Allies.Ally info = null;
                 Dallenex.Site.Info.Status status = null;

@@ -116,7 +116,7 @@ namespace Dallenex.Site.DAL.Blogs {
                 string cmdText = "select [Category].[Unique], [Category].[Name], [Category].[Create] from ([Category]";
                 cmdText += " inner join [Status] on [Category].[Status] = [Status].[Unique])";
                 cmdText += " where [Category].[Status] = {0}";
-                cmdText = String.Format(cmdText, (int) Dallenex.Site.Info.Status.Blogs.Category.Display);
+                cmdText = String.Format(cmdText, (int) Dallenex.Site.Info.Status.Category.Normal);
                 OleDbDataReader reader = _Data.GetReader(cmdText);
                 Dallenex.Site.Info.Blogs.Category info = null;
                 while (reader.Read()) {
@@ -146,7 +146,7 @@ namespace Dallenex.Site.DAL.Blogs {
                 string cmdText = "select [Category].[Unique], [Category].[Name], [Category].[Create] from ([Category]";
                 cmdText += " inner join [Status] on [Category].[Status] = [Status].[Unique])";
                 cmdText += " where [Category].[Status] = {0}";
-                cmdText = String.Format(cmdText, (int) Dallenex.Site.Info.Status.Blogs.Category.Hide);
+                cmdText = String.Format(cmdText, (int) Dallenex.Site.Info.Status.Category.Hide);
                 OleDbDataReader reader = _Data.GetReader(cmdText);
                 Dallenex.Site.Info.Blogs.Category info = null;
                 while (reader.Read()) {
@@ -176,7 +176,7 @@ namespace Dallenex.Site.DAL.Blogs {
                 string cmdText = "select [Category].[Unique], [Category].[Name], [Category].[Create] from ([Category]";
                 cmdText += " inner join [Status] on [Category].[Status] = [Status].[Unique])";
                 cmdText += " where [Category].[Status] = {0}";
-                cmdText = String.Format(cmdText, (int)Dallenex.Site.Info.Status.Blogs.Category.Delete);
+                cmdText = String.Format(cmdText, (int)Dallenex.Site.Info.Status.Category.Delete);
                 OleDbDataReader reader = _Data.GetReader(cmdText);
                 Dallenex.Site.Info.Blogs.Category info = null;
                 while (reader.Read()) {

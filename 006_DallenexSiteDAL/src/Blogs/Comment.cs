@@ -76,7 +76,7 @@ namespace Dallenex.Site.DAL.Blogs
 				strSql += " and ([User].[Status] is null or [User].[Status] = {2} or [User].[Status] = {3} or [User].[Status] = {4})";
 				strSql += " and [Comment].[Article] = {5}";
 				strSql += " order by [Comment].[Create]";
-				strSql = string.Format(strSql, ((int)Dallenex.Site.Info.Status.Article.Examinations).ToString(), ((int)Dallenex.Site.Info.Status.Article.Released).ToString(), ((int)Dallenex.Site.Info.Status.User.Examinations).ToString(), ((int)Dallenex.Site.Info.Status.User.Disabled).ToString(), ((int)Dallenex.Site.Info.Status.User.Visitor).ToString(), article.ToString());
+				strSql = string.Format(strSql, ((int)Dallenex.Site.Info.Status.Comment.Hide).ToString(), ((int)Dallenex.Site.Info.Status.Comment.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), article.ToString());
 				OleDbDataReader dr = this._Data.GetReader(strSql);
 				while (dr.Read()) {
 					Dallenex.Site.Info.Blogs.Comment tmpComment = new Dallenex.Site.Info.Blogs.Comment();				
@@ -108,7 +108,7 @@ namespace Dallenex.Site.DAL.Blogs
 				strSql += " where ([Comment].[Status] = {0} or [Comment].[Status] = {1})";
 				strSql += " and ([User].[Status] is null or [User].[Status] = {2} or [User].[Status] = {3} or [User].[Status] = {4})";
 				strSql += " order by [Comment].[Create] desc";
-				strSql = string.Format(strSql, ((int)Dallenex.Site.Info.Status.Article.Examinations).ToString(), ((int)Dallenex.Site.Info.Status.Article.Released).ToString(), ((int)Dallenex.Site.Info.Status.User.Examinations).ToString(), ((int)Dallenex.Site.Info.Status.User.Disabled).ToString(), ((int)Dallenex.Site.Info.Status.User.Visitor).ToString());
+				strSql = string.Format(strSql, ((int)Dallenex.Site.Info.Status.Comment.Hide).ToString(), ((int)Dallenex.Site.Info.Status.Comment.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString());
 				OleDbDataReader dr = this._Data.GetReader(strSql);
 				while (dr.Read()) {
 					Dallenex.Site.Info.Blogs.Comment tmpComment = new Dallenex.Site.Info.Blogs.Comment();				

@@ -121,7 +121,7 @@ namespace Dallenex.Site.DAL.General {
                 cmdText += " where [Banner].[Status] = {0}";
                 cmdText += " and ([User].[Status] = {1} or [User].[Status] = {2} or [User].[Status] = {3})";
                 cmdText += " order by [Banner].[Create] desc";
-                cmdText = String.Format(cmdText, (int)Dallenex.Site.Info.Status.General.Banner.Available, (int)Dallenex.Site.Info.Status.Users.User.Normal, (int)Dallenex.Site.Info.Status.Users.User.Senior, (int)Dallenex.Site.Info.Status.Users.User.Manage);
+                cmdText = String.Format(cmdText, (int)Dallenex.Site.Info.Status.Banner.Normal, (int)Dallenex.Site.Info.Status.User.Normal, (int)Dallenex.Site.Info.Status.User.Validation, (int)Dallenex.Site.Info.Status.User.Lock);
                 OleDbDataReader reader = _Data.GetReader(cmdText);
                 Dallenex.Site.Info.General.Banner info = null;
                 while (reader.Read()) {
@@ -153,7 +153,7 @@ namespace Dallenex.Site.DAL.General {
                 cmdText += " where [Banner].[Status] = {0}";
                 cmdText += " and ([User].[Status] = {1} or [User].[Status] = {2} or [User].[Status] = {3})";
                 cmdText += " order by [Banner].[Create] desc";
-                cmdText = String.Format(cmdText, (int)Dallenex.Site.Info.Status.General.Banner.Stop, (int)Dallenex.Site.Info.Status.Users.User.Normal, (int)Dallenex.Site.Info.Status.Users.User.Senior, (int)Dallenex.Site.Info.Status.Users.User.Manage);
+                cmdText = String.Format(cmdText, (int)Dallenex.Site.Info.Status.Banner.Expire, (int)Dallenex.Site.Info.Status.User.Normal, (int)Dallenex.Site.Info.Status.User.Validation, (int)Dallenex.Site.Info.Status.User.Lock);
                 OleDbDataReader reader = _Data.GetReader(cmdText);
                 Dallenex.Site.Info.General.Banner info = null;
                 while (reader.Read()) {

@@ -141,7 +141,7 @@ namespace Dallenex.Site.DAL.General
             try
             {
                 System.Collections.IList infos = new System.Collections.ArrayList();
-                string sql = "select [Link].[Title], [Link].[Url], [Link].[Create] from ([Link]";
+                string sql = "select [Link].[Title], [Link].[Url], [Link].[Create], [Link].[Unique] from ([Link]";
                 sql += " inner join [User] on [Link].[Author] = [User].[Unique])";
                 sql += " where [Link].[Status] = {0}";
                 sql += " and ([User].[Status] = {1} or [User].[Status] = {2} or [User].[Status] = {3})";

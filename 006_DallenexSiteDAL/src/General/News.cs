@@ -124,7 +124,7 @@ namespace Dallenex.Site.DAL.General {
                 // The parentheses keep the or-group from binding to the News status test.
                 cmdText += " and ([User].[Status] = {1} or [User].[Status] = {2} or [User].[Status] = {3})";
                 cmdText += " order by [News].[Create] desc";
-                cmdText = String.Format(cmdText, (int)Dallenex.Site.Info.Status.General.News.Available, (int)Dallenex.Site.Info.Status.Users.User.Normal, (int)Dallenex.Site.Info.Status.Users.User.Senior, (int)Dallenex.Site.Info.Status.Users.User.Manage);
+                cmdText = String.Format(cmdText, (int)Dallenex.Site.Info.Status.News.Normal, (int)Dallenex.Site.Info.Status.User.Normal, (int)Dallenex.Site.Info.Status.User.Validation, (int)Dallenex.Site.Info.Status.User.Lock);
                 // The order by stays inside the query so ToPager pages the sorted rows. With
                 // length 10 and number 3, it returns the top 10 rows whose Unique is not among the
                 // first 20.
@@ -160,7 +160,7 @@ namespace Dallenex.Site.DAL.General {
                 cmdText += " where [News].[Status] = {0}";
                 cmdText += " and ([User].[Status] = {1} or [User].[Status] = {2} or [User].[Status] = {3})";
                 cmdText += " order by [News].[Create] desc";
-                cmdText = String.Format(cmdText, (int) Dallenex.Site.Info.Status.General.News.Available, (int) Dallenex.Site.Info.Status.Users.User.Normal, (int) Dallenex.Site.Info.Status.Users.User.Senior, (int) Dallenex.Site.Info.Status.Users.User.Manage);
+                cmdText = String.Format(cmdText, (int) Dallenex.Site.Info.Status.News.Normal, (int) Dallenex.Site.Info.Status.User.Normal, (int) Dallenex.Site.Info.Status.User.Validation, (int) Dallenex.Site.Info.Status.User.Lock);
                 OleDbDataReader reader = _Data.GetReader(cmdText);
                 Dallenex.Site.Info.General.News info = null;
                 while (reader.Read()) {
@@ -191,7 +191,7 @@ namespace Dallenex.Site.DAL.General {
                 cmdText += " where [News].[Status] = {0}";
                 cmdText += " and ([User].[Status] = {1} or [User].[Status] = {2} or [User].[Status] = {3})";
                 cmdText += " order by [News].[Create] desc";
-                cmdText = String.Format(cmdText, (int)Dallenex.Site.Info.Status.General.News.Stop, (int)Dallenex.Site.Info.Status.Users.User.Normal, (int)Dallenex.Site.Info.Status.Users.User.Senior, (int)Dallenex.Site.Info.Status.Users.User.Manage);
+                cmdText = String.Format(cmdText, (int)Dallenex.Site.Info.Status.News.Expire, (int)Dallenex.Site.Info.Status.User.Normal, (int)Dallenex.Site.Info.Status.User.Validation, (int)Dallenex.Site.Info.Status.User.Lock);
                 OleDbDataReader reader = _Data.GetReader(cmdText);
                 Dallenex.Site.Info.General.News info = null;
                 while (reader.Read()) {
@@ -221,7 +221,7 @@ namespace Dallenex.Site.DAL.General {
                 cmdText += " inner join [User] on [News].[Author] = [User].[Unique])";
                 cmdText += " where [News].[Status] = {0}";
                 cmdText += " and ([User].[Status] = {1} or [User].[Status] = {2} or [User].[Status] = {3})";
-                cmdText = String.Format(cmdText, (int)Dallenex.Site.Info.Status.General.News.Available, (int)Dallenex.Site.Info.Status.Users.User.Normal, (int)Dallenex.Site.Info.Status.Users.User.Senior, (int)Dallenex.Site.Info.Status.Users.User.Manage);
+                cmdText = String.Format(cmdText, (int)Dallenex.Site.Info.Status.News.Normal, (int)Dallenex.Site.Info.Status.User.Normal, (int)Dallenex.Site.Info.Status.User.Validation, (int)Dallenex.Site.Info.Status.User.Lock);
                 object value = _Data.ExecuteScalar(cmdText);
                 // -1 means the command returned no value, which keeps it distinct from a real
                 // count of 0.
