@@ -47,7 +47,7 @@ namespace Dallenex.Site.Tests
         {
             Info.Blogs.Comment info = new Info.Blogs.Comment
             {
-                Article = new Info.Blogs.Article { Unique = article }, Title = title, Content = "text", Author = new Info.Users.User { Unique = 0 },
+                Article = new Info.Blogs.Article { Unique = article }, Title = title, Content = "text", Author = new Info.Users.User { Unique = -1 },
                 Visitor = "guest", Ip = "127.0.0.1", Status = new Status { Unique = (long)status }, Create = create, Modify = create
             };
             new BLL.Blogs.Comment().Insert(info);

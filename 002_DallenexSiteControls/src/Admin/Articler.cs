@@ -30,7 +30,7 @@ namespace Dallenex.Site.Controls.Admin
             {
                 try
                 {
-                    Function.IsLogined(Page, Function.Type.Normal);
+                    Function.IsLogined(Page, Function.Type.User);
 
                     if (_Unique == -1)
                     {
@@ -88,7 +88,7 @@ namespace Dallenex.Site.Controls.Admin
         {
             try
             {
-                Function.IsLogined(Page, Function.Type.Normal);
+                Function.IsLogined(Page, Function.Type.User);
 
                 _Unique = Function.GetNumber(Page, "Unique", false);
 

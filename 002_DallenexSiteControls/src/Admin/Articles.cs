@@ -62,7 +62,7 @@ namespace Dallenex.Site.Controls.Admin
         {
             try
             {
-                Function.IsLogined(this.Page, Function.Type.manage);
+                Function.IsLogined(this.Page, Function.Type.Admin);
 
                 _Number = Function.GetNumber(this.Page, "Number", false);
                 if (_Number == -1) _Number = 1;
@@ -122,7 +122,7 @@ namespace Dallenex.Site.Controls.Admin
             {
                 BLL.Blogs.Article article = new BLL.Blogs.Article();
 
-                return article.GetArticles(_Length, _Number, ref _Count);
+                return article.GetArticles(_Length, _Number, out _Count);
             }
             catch { throw; }
         }

@@ -189,7 +189,7 @@ namespace Dallenex.Site.Controls.Admin
             try
             {
                 BLL.Status _BLL_Status = new BLL.Status();
-                return _BLL_Status.GetStatuses(Info.Type.Status.AsAvailableAsUnavailable);
+                return _BLL_Status.GetStatuses(Info.Type.Status.Category);
             }
             catch { throw; }
         }

@@ -40,7 +40,7 @@ namespace Dallenex.Site.Controls.Admin
                 {
                     // The click is handled after Load, and the login is checked again before
                     // Update touches the record.
-                    Function.IsLogined(Page, Function.Type.Ally);
+                    Function.IsLogined(Page, Function.Type.Admin);
 
                     Update();
                     Refresh();
@@ -96,7 +96,7 @@ namespace Dallenex.Site.Controls.Admin
         {
             try
             {
-                Function.IsLogined(Page, Function.Type.Ally);
+                Function.IsLogined(Page, Function.Type.Admin);
                 _Unique = Function.GetNumber(Page, "Unique", true);
 
                 // Refresh runs on Load and again after a click, so the cell is cleared first;
@@ -304,7 +304,7 @@ namespace Dallenex.Site.Controls.Admin
             try
             {
                 Dallenex.Site.BLL.Status bll = new Dallenex.Site.BLL.Status();
-                return bll.GetStatuses(Dallenex.Site.Info.Type.Status.Ally);
+                return bll.GetStatuses(Dallenex.Site.Info.Type.Status.User);
             }
             catch
             {

@@ -6,12 +6,12 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
-using BLL = Dallenex.Site.BLL.General;
 using Common = Dallenex.Site.Common;
-using Info = Dallenex.Site.Info.General;
 
 namespace Dallenex.Site.Controls.Admin
 {
+    using BLL = Dallenex.Site.BLL.General;
+    using Info = Dallenex.Site.Info.General;
     /// <summary>
     ///		Linker 的摘要说明。
     /// </summary>
@@ -31,7 +31,7 @@ namespace Dallenex.Site.Controls.Admin
             {
                 try
                 {
-                    Common.Function.IsLogined(Page, Common.Function.Type.Main);
+                    Common.Function.IsLogined(Page, Common.Function.Type.Admin);
 
                     if (_Unique == -1)
                         Insert();
@@ -83,7 +83,7 @@ namespace Dallenex.Site.Controls.Admin
         {
             try
             {
-                Common.Function.IsLogined(Page, Common.Function.Type.Main);
+                Common.Function.IsLogined(Page, Common.Function.Type.Admin);
 
                 _Unique = Common.Function.GetNumber(Page, "Unique", false);
 
@@ -205,7 +205,7 @@ namespace Dallenex.Site.Controls.Admin
             try
             {
                 Dallenex.Site.BLL.Status status = new Dallenex.Site.BLL.Status();
-                return status.GetStatuses(Dallenex.Site.Info.Type.Status.LinkInput);
+                return status.GetStatuses(Dallenex.Site.Info.Type.Status.Link);
             }
             catch
             {

@@ -64,7 +64,7 @@ namespace Dallenex.Site.Controls.Admin
         {
             try
             {
-                Function.IsLogined(Page, Function.Type.Normal);
+                Function.IsLogined(Page, Function.Type.User);
 
                 _Td.Controls.Clear();
 

@@ -7,11 +7,11 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
 using Common = Dallenex.Site.Common;
-using Info = Dallenex.Site.Info.General;
-using BLL = Dallenex.Site.BLL.General;
 
 namespace Dallenex.Site.Controls.Admin
 {
+    using Info = Dallenex.Site.Info.General;
+    using BLL = Dallenex.Site.BLL.General;
     /// <summary>
     ///		Newses 的摘要说明。
     /// </summary>
@@ -58,7 +58,7 @@ namespace Dallenex.Site.Controls.Admin
         {
             try
             {
-                Common.Function.IsLogined(Page, Common.Function.Type.Main);
+                Common.Function.IsLogined(Page, Common.Function.Type.Admin);
 
                 _Td.Controls.Clear();
 

@@ -116,7 +116,7 @@ namespace Dallenex.Site.Controls.Admin
             try
             {
                 Dallenex.Site.BLL.Users.User _User = new Dallenex.Site.BLL.Users.User();
-                return _User.GetUsers(_Length, _Number, ref _Count);
+                return _User.GetUsers(_Length, _Number, out _Count);
             }
             catch
             {

@@ -153,7 +153,7 @@ namespace Dallenex.Site.Controls.Blogs
 				content += "  <tr>\n";
 				content += "    <td height=\"6\"></td>\n";
 				content += "  </tr>\n";
-				if (article.Status.Unique == (int)Dallenex.Site.Info.Status.Article.Publish)
+				if (article.Status.Unique == (int)Dallenex.Site.Info.Status.Article.Normal)
 				{
 					if (article.Brief != string.Empty)
 					{

@@ -106,8 +106,8 @@ namespace Dallenex.Site.Controls.Blogs
 
 				// 对评论进行发表
 
-				if (argument.StartsWith(Dallenex.Site.Info.Status.Comment.Publish.ToString()))
-					this.Update(unique, Dallenex.Site.Info.Status.Comment.Publish);
+				if (argument.StartsWith(Dallenex.Site.Info.Status.Comment.Normal.ToString()))
+					this.Update(unique, Dallenex.Site.Info.Status.Comment.Normal);
 
 				// 对评论进行隐藏
 
@@ -207,7 +207,7 @@ namespace Dallenex.Site.Controls.Blogs
                     {
                         string click = "删除";
                         if (((Dallenex.Site.Info.Users.User)this.Page.Session["User"]).Admin) click = "自杀";
-                        string publish = Dallenex.Site.Info.Status.Comment.Publish.ToString() + ":" + comment.Unique.ToString();
+                        string publish = Dallenex.Site.Info.Status.Comment.Delete.ToString() + ":" + comment.Unique.ToString();
 
                         states += string.Format("[<a href=\"#Commenter\" onclick=\"{0}('{1}', '{2}', '{3}');\" class=\"A-Main\">修改</a>]&nbsp;", this._Function, comment.Unique.ToString(), this.ClientID + this.ClientIDSeparator + this._Title + this.ClientIDSeparator + comment.Unique.ToString(), this.ClientID + this.ClientIDSeparator + this._Content + this.ClientIDSeparator + comment.Unique.ToString());
                         states += string.Format("[<a href=\"#\" onclick=\"" + this.Page.ClientScript.GetPostBackEventReference(this,publish)+ "\" class=\"A-Main\">{0}</a>]&nbsp;", click);

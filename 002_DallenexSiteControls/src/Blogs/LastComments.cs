@@ -6,11 +6,11 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 
 using Common = Dallenex.Site.Common;
-using Info = Dallenex.Site.Info.Blogs;
-using BLL = Dallenex.Site.BLL.Blogs;
 
 namespace Dallenex.Site.Controls.Blogs
 {
+    using Info = Dallenex.Site.Info.Blogs;
+    using BLL = Dallenex.Site.BLL.Blogs;
     /// <summary>
     ///		LastComments 的摘要说明。
     /// </summary>

@@ -132,8 +132,8 @@ namespace Dallenex.Site.Controls.General
             try
             {
                 BLL.General.Link _BLL_Link = new BLL.General.Link();
-                // _Count receives the total number of links through the ref argument.
-                return _BLL_Link.GetLinks(_Length, _Number, ref _Count);
+                // _Count receives the total number of links through the out argument.
+                return _BLL_Link.GetLinks(_Length, _Number, out _Count);
             }
             catch { throw; }
         }

@@ -126,9 +126,9 @@ namespace Dallenex.Site.Controls.General
             try
             {
                 BLL.General.News _BLL_News = new BLL.General.News();
-                // _Count receives the total number of items through the ref argument. Count
+                // _Count receives the total number of items through the out argument. Count
                 // exposes it.
-                return _BLL_News.GetNewses(_Length, _Number, ref _Count);
+                return _BLL_News.GetNewses(_Length, _Number, out _Count);
             }
             catch { throw; }
         }

@@ -21,7 +21,7 @@ namespace Dallenex.Site.Controls.Users
                     {
                         try
                         {
-                            Dallenex.Site.Common.Function.IsLogined(this.Page, Dallenex.Site.Common.Function.Type.Commons);
+                            Dallenex.Site.Common.Function.IsLogined(this.Page, Dallenex.Site.Common.Function.Type.User);
 
                             Update();
 
@@ -74,7 +74,7 @@ namespace Dallenex.Site.Controls.Users
         {
             try
             {
-                Dallenex.Site.Common.Function.IsLogined(this.Page, Dallenex.Site.Common.Function.Type.Commons);
+                Dallenex.Site.Common.Function.IsLogined(this.Page, Dallenex.Site.Common.Function.Type.User);
 
                 _Td.Controls.Clear();
                 AddControls();

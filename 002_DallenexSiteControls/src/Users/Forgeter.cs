@@ -177,7 +177,7 @@ namespace Dallenex.Site.Controls.Users
             try
             {
                 Dallenex.Site.BLL.Users.User bll = new Dallenex.Site.BLL.Users.User();
-                Dallenex.Site.Info.Users.User _User = bll.GetUser(email, Dallenex.Site.DAL.Users.User.Type.Passwrord);
+                Dallenex.Site.Info.Users.User _User = bll.GetUser(email, Dallenex.Site.DAL.Users.User.Type.Email);
                 string username = _User.Username;
                 string password = _User.Password;
 

@@ -36,7 +36,7 @@ namespace Dallenex.Site.Controls.Users
 				this._Ok.ServerClick += new ImageClickEventHandler(
 					delegate(Object sender, ImageClickEventArgs e)
 					{
-						Function.IsLogined(this.Page, Function.Type.Login);
+						Function.IsLogined(this.Page, Function.Type.User);
 						this.Validation();
 						this.Refresh();
 					});
@@ -116,13 +116,13 @@ namespace Dallenex.Site.Controls.Users
 			{
 				// 判断用户是否登录
 
-				Function.IsLogined(this.Page, Function.Type.Login);
+				Function.IsLogined(this.Page, Function.Type.User);
 
 				// 显示用户信息
 
 				this._Td.Controls.Clear();
 				Dallenex.Site.Info.Users.User user = Function.GetUser(this.Page);
-				if (user.Status.Unique == (int)Dallenex.Site.Info.Status.User.Clearance)
+				if (user.Status.Unique == (int)Dallenex.Site.Info.Status.User.Normal)
 				{
 					this.AddInfos();
 				}

@@ -31,7 +31,7 @@ namespace Dallenex.Site.Admin
         /// <param name="e">A parameter is contained to indicate the events.</param>
         protected void Page_Load(object sender, EventArgs e)
         {
-            this.Banners.Type = Dallenex.Site.Controls.Admin.Banners.Status.Last;
+            this.Banners.Type = Dallenex.Site.Controls.Admin.Banners.Status.Normal;
             this.Banners.Refresh();
 
             this.ExpireBanners.Type = Dallenex.Site.Controls.Admin.Banners.Status.Expire;

@@ -36,7 +36,7 @@ namespace Dallenex.Site.Admin
         /// <param name="e">A parameter is contained to indicate the events.</param>
         protected void Page_Load(object sender, EventArgs e)
         {
-            this.LastLinks.Type = Dallenex.Site.Controls.Admin.Links.Status.Last;
+            this.LastLinks.Type = Dallenex.Site.Controls.Admin.Links.Status.Normal;
             this.LastLinks.Refresh();
 
             this.ExpireLinks.Type = Dallenex.Site.Controls.Admin.Links.Status.Expire;

@@ -31,7 +31,7 @@ namespace Dallenex.Site.Admin
         /// <param name="e">A parameter is contained to indicate the events.</param>
         protected void Page_Load(object sender, EventArgs e)
         {
-            this.LastNewses.Type = Dallenex.Site.Controls.Admin.Newses.Status.Last;
+            this.LastNewses.Type = Dallenex.Site.Controls.Admin.Newses.Status.Normal;
             this.LastNewses.Refresh();
 
             this.ExpireNewses.Type = Dallenex.Site.Controls.Admin.Newses.Status.Expire;

@@ -29,7 +29,7 @@ namespace Dallenex.Site.Users
         {
             this.Articles.Refresh();
 
-            this.Pager.Url = "/Admin/Article.aspx";
+            this.Pager.Url = "/Users/Article.aspx";
             this.Pager.Count = this.Articles.Count;
             this.Pager.Refresh();
         }
