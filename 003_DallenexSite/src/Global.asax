@@ -1,0 +1,1 @@
+<%@ Application Inherits="Dallenex.Site.Global" Language="C#" %>

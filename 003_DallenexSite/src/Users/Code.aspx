@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="Dallenex.Site.Users.Code" %>
