@@ -43,6 +43,37 @@ namespace Dallenex.Site.Tests
             get { return Path.Combine(Folder, "run", "mail"); }
         }
 
+        /// <summary>
+        /// The bodies of the mails sent to an address, oldest first, waiting until there are at least that many.
+        /// </summary>
+        public string[] Mails(string to, int atLeast)
+        {
+            string[] bodies = new string[0];
+            for (int i = 0; i < 100 && bodies.Length < atLeast; i++, System.Threading.Thread.Sleep(100))
+                bodies = (Directory.Exists(MailFolder) ? Directory.GetFiles(MailFolder, "*.eml") : new string[0]).OrderBy(file => file)
+                    .Select(file => File.ReadAllText(file, Encoding.ASCII)).Where(mail => Regex.IsMatch(mail, "^To: .*" + Regex.Escape(to), RegexOptions.Multiline))
+                    .Select(Body).ToArray();
+            Assert.True(bodies.Length >= atLeast, "no mail to " + to);
+            return bodies;
+        }
+
+        /// <summary>The body of a mail as System.Net.Mail writes it: quoted-printable text in GB2312.</summary>
+        private static string Body(string mail)
+        {
+            string body = Regex.Split(mail, "\r?\n\r?\n", RegexOptions.None)[1];
+            body = Regex.Replace(body, "=\r?\n", "");
+            byte[] bytes = new byte[body.Length];
+            int length = 0;
+            for (int i = 0; i < body.Length; i++)
+            {
+                if (body[i] != '=')
+                    bytes[length++] = (byte)body[i];
+                else
+                    bytes[length++] = System.Convert.ToByte(body.Substring((i += 2) - 1, 2), 16);
+            }
+            return Encoding.GetEncoding("gb2312").GetString(bytes, 0, length);
+        }
+
         /// <summary>Points the BLL of this process at the site's database, for the success paths behind a captcha.</summary>
         public void UseDatabase()
         {
@@ -140,7 +171,7 @@ namespace Dallenex.Site.Tests
         {
             Dictionary<string, string> form = Form();
             for (int i = 0; i < fields.Length; i += 2)
-                form[Name(form, fields[i])] = fields[i + 1];
+                form[Name(fields[i])] = fields[i + 1];
             if (button != null)
             {
                 string name = Regex.Matches(Html, "<input[^>]*type=\"image\"[^>]*>").Cast<Match>()
@@ -186,9 +217,10 @@ namespace Dallenex.Site.Tests
             return form;
         }
 
-        private static string Name(Dictionary<string, string> form, string end)
+        private string Name(string end)
         {
-            string name = form.Keys.SingleOrDefault(key => key.EndsWith("$" + end) || key == end);
+            string name = Regex.Matches(Html, "\\sname=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value)
+                .Distinct().SingleOrDefault(key => key.EndsWith("$" + end) || key == end);
             Assert.True(name != null, "no field " + end);
             return name;
         }
