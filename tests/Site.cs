@@ -131,7 +131,7 @@ namespace Dallenex.Site.Tests
     {
         private readonly Site _Site;
         public readonly CookieContainer Cookies = new CookieContainer();
-        static int _n; public string Url;
+        public string Url;
         public string Html;
 
         public Browser(Site site)
@@ -253,7 +253,7 @@ namespace Dallenex.Site.Tests
             using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
             {
                 Url = response.ResponseUri.ToString();
-                Html = reader.ReadToEnd(); if (Environment.GetEnvironmentVariable("DUMP") != null) File.WriteAllText("/tmp/dump/" + (++_n) + ".html", Url + "\n" + Html);
+                Html = reader.ReadToEnd();
                 return Html;
             }
         }
