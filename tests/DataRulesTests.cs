@@ -43,12 +43,12 @@ namespace Dallenex.Site.Tests
             return info.Unique;
         }
 
-        private static long AddComment(long article, string title, Status.Comment status, DateTime create)
+        internal static long AddComment(long article, string content, long author, Status.Comment status, DateTime create)
         {
             Info.Blogs.Comment info = new Info.Blogs.Comment
             {
-                Article = new Info.Blogs.Article { Unique = article }, Title = title, Content = "text", Author = new Info.Users.User { Unique = -1 },
-                Visitor = "guest", Ip = "127.0.0.1", Status = new Status { Unique = (long)status }, Create = create, Modify = create
+                Article = new Info.Blogs.Article { Unique = article }, Title = content, Content = content, Author = new Info.Users.User { Unique = author },
+                Visitor = author == -1 ? "游客" : "", Ip = "127.0.0.1", Status = new Status { Unique = (long)status }, Create = create, Modify = create
             };
             new BLL.Blogs.Comment().Insert(info);
             return info.Unique;
@@ -171,9 +171,9 @@ namespace Dallenex.Site.Tests
             Assert.Equal((long)Status.Article.Hide, ((Info.Blogs.Article)list[0]).Status.Unique);
 
             long article = AddArticle(category, "Commented", Day.AddMinutes(3));
-            AddComment(article, "Normal", Status.Comment.Normal, Day);
-            AddComment(article, "Hide", Status.Comment.Hide, Day.AddMinutes(1));
-            AddComment(article, "Delete", Status.Comment.Delete, Day.AddMinutes(2));
+            AddComment(article, "Normal", -1, Status.Comment.Normal, Day);
+            AddComment(article, "Hide", -1, Status.Comment.Hide, Day.AddMinutes(1));
+            AddComment(article, "Delete", -1, Status.Comment.Delete, Day.AddMinutes(2));
             IList comments = new BLL.Blogs.Comment().GetComments(article);
             Assert.Equal(new[] { "Normal", "Hide" }, Titles(comments));
             Assert.Equal((long)Status.Comment.Hide, ((Info.Blogs.Comment)comments[1]).Status.Unique);

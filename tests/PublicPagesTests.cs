@@ -32,6 +32,13 @@ namespace Dallenex.Site.Tests
             return news.Unique;
         }
 
+        private long AddBanner(string title, string content)
+        {
+            Info.General.Banner banner = new Info.General.Banner { Title = title, Content = content, Author = new Info.Users.User { Unique = 1 }, Status = new Status { Unique = (long)Status.Banner.Normal }, Create = DateTime.Now, Modify = DateTime.Now };
+            new BLL.General.Banner().Insert(banner);
+            return banner.Unique;
+        }
+
         [Fact]
         public void VisitCounter_GrowsByOnePerNewSession()
         {
@@ -47,8 +54,7 @@ namespace Dallenex.Site.Tests
             long category = DataRulesTests.AddCategory("首页分类");
             DataRulesTests.AddArticle(category, "首页文章", new DateTime(2026, 11, 20, 9, 30, 0));
             AddNews("首页新闻", Status.News.Normal, DateTime.Now);
-            Info.General.Banner banner = new Info.General.Banner { Title = "首页横幅", Content = "横幅内容", Author = new Info.Users.User { Unique = 1 }, Status = new Status { Unique = (long)Status.Banner.Normal }, Create = DateTime.Now, Modify = DateTime.Now };
-            new BLL.General.Banner().Insert(banner);
+            long banner = AddBanner("首页横幅", "横幅内容");
 
             Browser browser = new Browser(_Site);
             string html = browser.Get("/");
@@ -58,7 +64,7 @@ namespace Dallenex.Site.Tests
             Assert.Contains("首次运行：" + new BLL.Parameter().GetParameter().Start.ToString("yyyy-MM-dd"), html);
             Assert.Matches("2026-11-20(?s).*首页文章", html);
             Assert.Contains("【共", html);
-            Assert.Contains("/General/Read.aspx?Type=Banner&Unique=" + banner.Unique, html);
+            Assert.Contains("/General/Read.aspx?Type=Banner&Unique=" + banner, html);
         }
 
         [Fact]
@@ -128,8 +134,7 @@ namespace Dallenex.Site.Tests
             Assert.Contains("该用户名已被注册，不能使用！", browser.Alerts());
 
             // What the form does once the captcha matches.
-            Info.Blogs.Comment comment = new Info.Blogs.Comment { Article = new Info.Blogs.Article { Unique = article }, Title = "Re: 评论文章", Content = "游客的评论", Author = new Info.Users.User { Unique = -1 }, Visitor = "游客", Ip = "127.0.0.1", Status = new Status { Unique = 51 }, Create = DateTime.Now, Modify = DateTime.Now };
-            new BLL.Blogs.Comment().Insert(comment);
+            DataRulesTests.AddComment(article, "游客的评论", -1, Status.Comment.Normal, DateTime.Now);
             new BLL.Blogs.Article().AddComments(article);
             string html = browser.Get("/Blogs/Read.aspx?Unique=" + article);
             Assert.Contains("游客的评论", html);
@@ -137,19 +142,18 @@ namespace Dallenex.Site.Tests
             Assert.Contains("【评论：1】", html);
 
             Browser author = new Browser(_Site).Remember("admin", "admin2026");
-            comment = new Info.Blogs.Comment { Article = new Info.Blogs.Article { Unique = article }, Title = "Re: 评论文章", Content = "作者的评论", Author = new Info.Users.User { Unique = 1 }, Visitor = "", Ip = "127.0.0.1", Status = new Status { Unique = 51 }, Create = DateTime.Now, Modify = DateTime.Now };
-            new BLL.Blogs.Comment().Insert(comment);
+            long comment = DataRulesTests.AddComment(article, "作者的评论", 1, Status.Comment.Normal, DateTime.Now);
             author.Get("/Default.aspx");
             html = author.Get("/Blogs/Read.aspx?Unique=" + article);
-            Assert.Contains("Modify('" + comment.Unique + "'", html);
+            Assert.Contains("Modify('" + comment + "'", html);
             author.Get("/Users/Code.aspx");
             author.Get("/Blogs/Read.aspx?Unique=" + article);
-            author.Submit("Commenter_Write", "Commenter_Hidden", comment.Unique.ToString(), "Commenter_Editor", "改过的评论", "Commenter_Validation", "WRONG");
+            author.Submit("Commenter_Write", "Commenter_Hidden", comment.ToString(), "Commenter_Editor", "改过的评论", "Commenter_Validation", "WRONG");
             Assert.Contains("验证码不正确，请重新输入！", author.Alerts());
-            Assert.Equal("作者的评论", new BLL.Blogs.Comment().GetComment(comment.Unique).Content);
+            Assert.Equal("作者的评论", new BLL.Blogs.Comment().GetComment(comment).Content);
 
             // What the form does with the 修改 link's comment once the captcha matches.
-            new BLL.Blogs.Comment().Update(new Info.Blogs.Comment { Unique = comment.Unique, Title = "Re: 评论文章", Content = "改过的评论", Ip = "127.0.0.1", Status = new Status { Unique = 51 }, Modify = DateTime.Now.AddMinutes(1) });
+            new BLL.Blogs.Comment().Update(new Info.Blogs.Comment { Unique = comment, Title = "Re: 评论文章", Content = "改过的评论", Ip = "127.0.0.1", Status = new Status { Unique = 51 }, Modify = DateTime.Now.AddMinutes(1) });
             html = author.Get("/Blogs/Read.aspx?Unique=" + article);
             Assert.Contains("改过的评论", html);
             Assert.Contains("[修改：", html);
@@ -161,11 +165,7 @@ namespace Dallenex.Site.Tests
             long article = DataRulesTests.AddArticle(DataRulesTests.AddCategory("管理评论"), "管理评论文章", DateTime.Now);
             long[] comments = new long[3];
             for (int i = 0; i < 3; i++)
-            {
-                Info.Blogs.Comment comment = new Info.Blogs.Comment { Article = new Info.Blogs.Article { Unique = article }, Title = "标题" + i, Content = "评论" + i, Author = new Info.Users.User { Unique = 1 }, Visitor = "", Ip = "127.0.0.1", Status = new Status { Unique = 51 }, Create = DateTime.Now.AddMinutes(i), Modify = DateTime.Now.AddMinutes(i) };
-                new BLL.Blogs.Comment().Insert(comment);
-                comments[i] = comment.Unique;
-            }
+                comments[i] = DataRulesTests.AddComment(article, "评论" + i, 1, Status.Comment.Normal, DateTime.Now.AddMinutes(i));
             Browser admin = new Browser(_Site).Remember("admin", "admin2026");
             admin.Get("/Default.aspx");
             string html = admin.Get("/Blogs/Read.aspx?Unique=" + article);
@@ -211,10 +211,9 @@ namespace Dallenex.Site.Tests
         [Fact]
         public void BannerMessage_IsReadFromTheBannerLine()
         {
-            Info.General.Banner banner = new Info.General.Banner { Title = "横幅标题", Content = "横幅的消息", Author = new Info.Users.User { Unique = 1 }, Status = new Status { Unique = (long)Status.Banner.Normal }, Create = DateTime.Now, Modify = DateTime.Now };
-            new BLL.General.Banner().Insert(banner);
+            long banner = AddBanner("横幅标题", "横幅的消息");
             Browser browser = new Browser(_Site);
-            string link = Regex.Match(browser.Get("/General/About.aspx"), "Read\\('(/General/Read.aspx\\?Type=Banner&Unique=" + banner.Unique + ")'\\)").Groups[1].Value;
+            string link = Regex.Match(browser.Get("/General/About.aspx"), "Read\\('(/General/Read.aspx\\?Type=Banner&Unique=" + banner + ")'\\)").Groups[1].Value;
             Assert.Contains("横幅的消息", browser.Get(link));
         }
 
