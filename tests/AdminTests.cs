@@ -24,6 +24,12 @@ namespace Dallenex.Site.Tests
             _Admin.Get("/Default.aspx");
         }
 
+        /// <summary>The edit link that a list on an admin page gives the entry whose text starts so.</summary>
+        private static string EditLink(string html, string page, string text)
+        {
+            return Regex.Match(html, page + "\\?Unique=\\d+(?=\"[^>]*>" + text + ")").Value;
+        }
+
         [Fact]
         public void WriteArticle_FormRefusesAWrongCaptcha_AndWrittenOrEditedArticlesAreListed()
         {
@@ -68,7 +74,7 @@ namespace Dallenex.Site.Tests
             _Admin.Submit("Categorier_Ok", "Categorier_Name", "管理分类", "Categorier_Remark", "备注");
             Assert.Contains("添加文章分类成功！", _Admin.Alerts());
             string html = _Admin.Get("/Admin/Category.aspx");
-            string link = Regex.Match(html, "/Admin/Category.aspx\\?Unique=\\d+(?=\"[^>]*>管理分类)").Value;
+            string link = EditLink(html, "/Admin/Category.aspx", "管理分类");
 
             _Admin.Get(link);
             _Admin.Submit("Categorier_Ok", "Categorier_Name", "隐藏的分类", "Categorier_Status", "42");
@@ -88,7 +94,7 @@ namespace Dallenex.Site.Tests
             _Admin.Get("/Admin/Banner.aspx");
             _Admin.Submit("Bannerer_Write", "Bannerer_Title", "管理横幅", "Bannerer_Content", "横幅正文");
             Assert.Contains("添加横幅消息成功！", _Admin.Alerts());
-            string link = Regex.Match(_Admin.Get("/Admin/Banner.aspx"), "/Admin/Banner.aspx\\?Unique=\\d+(?=\"[^>]*>管理横幅)").Value;
+            string link = EditLink(_Admin.Get("/Admin/Banner.aspx"), "/Admin/Banner.aspx", "管理横幅");
             Assert.Contains("管理横幅", new Browser(_Site).Get("/Default.aspx"));
 
             _Admin.Get(link);
@@ -109,8 +115,8 @@ namespace Dallenex.Site.Tests
             Assert.Contains("添加友情链接成功！", _Admin.Alerts());
             _Admin.Submit("Linker_Ok", "Linker_Title", "坏链接", "Linker_Url", "http://broken.example/");
             string html = _Admin.Get("/Admin/Link.aspx");
-            string link = Regex.Match(html, "/Admin/Link.aspx\\?Unique=\\d+(?=\"[^>]*>管理链接)").Value;
-            string broken = Regex.Match(html, "/Admin/Link.aspx\\?Unique=\\d+(?=\"[^>]*>坏链接)").Value;
+            string link = EditLink(html, "/Admin/Link.aspx", "管理链接");
+            string broken = EditLink(html, "/Admin/Link.aspx", "坏链接");
 
             _Admin.Get(link);
             _Admin.Submit("Linker_Ok", "Linker_Title", "过期链接", "Linker_Status", "62");
@@ -131,7 +137,7 @@ namespace Dallenex.Site.Tests
             _Admin.Get("/Admin/News.aspx");
             _Admin.Submit("Newser_Write", "Newser_Title", "管理新闻", "Newser_Content", "新闻正文");
             Assert.Contains("添加最新新闻成功！", _Admin.Alerts());
-            string link = Regex.Match(_Admin.Get("/Admin/News.aspx"), "/Admin/News.aspx\\?Unique=\\d+(?=\"[^>]*>管理新闻)").Value;
+            string link = EditLink(_Admin.Get("/Admin/News.aspx"), "/Admin/News.aspx", "管理新闻");
             Assert.Contains("管理新闻", new Browser(_Site).Get("/General/News.aspx"));
 
             _Admin.Get(link);
@@ -150,7 +156,7 @@ namespace Dallenex.Site.Tests
             Assert.Contains("/Admin/User.aspx?Number=2", _Admin.Html);
             string html = _Admin.Get("/Admin/User.aspx?Number=2");
             Assert.Contains("member10", html);
-            string link = Regex.Match(html, "/Admin/Detail.aspx\\?Unique=\\d+(?=\"[^>]*>member10<)").Value;
+            string link = EditLink(html, "/Admin/Detail.aspx", "member10<");
 
             _Admin.Get(link);
             _Admin.Submit("Detailer_Ok", "Detailer_Username", "member1");
