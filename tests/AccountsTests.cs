@@ -171,6 +171,8 @@ namespace Dallenex.Site.Tests
             Browser visitor = new Browser(_Site);
             visitor.Get("/Users/Password.aspx");
             Assert.EndsWith("/Users/Login.aspx", visitor.Url);
+            visitor.Get("/Admin/Write.aspx");
+            Assert.EndsWith("/Users/Login.aspx", visitor.Url);
 
             DataRulesTests.AddUser("plain", "plain@example.org", "PLAIN", Status.User.Normal, DateTime.Now);
             Browser user = LoggedIn("plain", "secret");

@@ -14,7 +14,7 @@ namespace Dallenex.Site.Tests
 {
     /// <summary>
     /// Starts the site as the README does (./site start) on a copy of the web root, a fresh database and free
-    /// ports, with its mail kept by tools/smtp.py; stops it at the end.
+    /// ports, with its mail kept by stubs/smtp/smtp.py; stops it at the end.
     /// </summary>
     public class Site : IDisposable
     {

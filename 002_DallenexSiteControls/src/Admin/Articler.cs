@@ -73,10 +73,10 @@ namespace Dallenex.Site.Controls.Admin
             {
                 base.OnLoad(e);
 
+                Refresh();
+
                 Info.Users.User user = (Info.Users.User)Page.Session["User"];
                 Page.Session["FCKeditor:UserFilesPath"] = string.Format("/Uploads/{0}/", user.Username);
-
-                Refresh();
             }
             catch
             {
