@@ -156,6 +156,14 @@ namespace Dallenex.Site.Tests
             Assert.Equal(article + 1, AddArticle(first, "Two", Day));
             Assert.Equal(2, AddUser("writer", "writer@example.org", "CODE1", Status.User.Normal, Day));
             Assert.Equal(3, AddUser("reader", "reader@example.org", "CODE2", Status.User.Normal, Day));
+
+            // A provider runs its commands on after a transaction ends.
+            Data.Provider data = new Data.Provider();
+            data.OpenConnection();
+            data.BeginTransaction();
+            data.CommitTransaction();
+            Assert.Equal(3L, System.Convert.ToInt64(data.ExecuteScalar("select count(*) from [User]")));
+            data.CloseConnection();
         }
 
         [Fact]
@@ -194,6 +202,18 @@ namespace Dallenex.Site.Tests
             Assert.Equal((long)Status.User.Normal, validated.Status.Unique);
             Assert.Equal((long)Status.User.Normal, users.GetUser(unique).Status.Unique);
             Assert.Null(users.Validation("NOCODE").Username);
+
+            // Under a culture that writes the day first, the stored dates stay the same.
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-GB");
+            try
+            {
+                Assert.Equal(Day, users.GetUser(AddUser("Briton", "briton@example.org", "CODE8", Status.User.Normal, Day)).Create);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -53,6 +53,8 @@ namespace Dallenex.Site.DAL {
                 return info;
             } catch {
                 throw;
+            } finally {
+                _Data.CloseReader();
             }
         }
     }

@@ -84,6 +84,7 @@ namespace Dallenex.Site.Data
             try
             {
                 _Transaction.Commit();
+                _Transaction = null;
             }
             catch { throw; }
         }
@@ -96,6 +97,7 @@ namespace Dallenex.Site.Data
             try
             {
                 _Transaction.Rollback();
+                _Transaction = null;
             }
             catch { throw; }
         }
@@ -111,8 +113,8 @@ namespace Dallenex.Site.Data
         {
             try
             {
-                // Before BeginTransaction the transaction is null, so the command runs outside any
-                // transaction.
+                // Before BeginTransaction, and after a commit or rollback, the transaction is null,
+                // so the command runs outside any transaction.
                 OleDbCommand command = new OleDbCommand( sql, _Connection, _Transaction );
                 return command.ExecuteNonQuery();
             }

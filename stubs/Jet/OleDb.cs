@@ -167,7 +167,8 @@ namespace System.Data.OleDb
                 else if (c == '#')
                 {
                     end = sql.IndexOf('#', i + 1);
-                    DateTime date = DateTime.Parse(sql.Substring(i + 1, end - i - 1), CultureInfo.CurrentCulture);
+                    // Jet reads a #date# literal month first, whatever the culture.
+                    DateTime date = DateTime.Parse(sql.Substring(i + 1, end - i - 1), CultureInfo.InvariantCulture);
                     result.Append('\'').Append(date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)).Append('\'');
                     i = end + 1;
                 }

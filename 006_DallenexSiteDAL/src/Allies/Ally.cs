@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Data.OleDb;
 using System.Collections;
 using Dallenex.Site.Data;
@@ -38,7 +39,7 @@ namespace Dallenex.Site.DAL.Allies {
             try {
                 string cmdText = "insert into [Ally] ([Unique], [Name], [Homepage], [Remark], [Status], [Create], [Modify]) values (";
                 cmdText += "{0}, '{1}', '{2}', '{3}', {4}, #{5}#, #{6}#)";
-                cmdText = String.Format(cmdText, info.Unique, Convert.ToSql(info.Name), Convert.ToSql(info.Homepage), Convert.ToSql(info.Remark), info.Status.Unique, info.Create, info.Modify);
+                cmdText = String.Format(CultureInfo.InvariantCulture, cmdText, info.Unique, Convert.ToSql(info.Name), Convert.ToSql(info.Homepage), Convert.ToSql(info.Remark), info.Status.Unique, info.Create, info.Modify);
                 _Data.ExecuteNonQuery(cmdText);
             } catch {
                 throw;
@@ -60,7 +61,7 @@ namespace Dallenex.Site.DAL.Allies {
                 cmdText += " [Status] = {3},";
                 cmdText += " [Modify] = #{4}#";
                 cmdText += " where [Unique] = {5}";
-                cmdText = String.Format(cmdText, Convert.ToSql(info.Name), Convert.ToSql(info.Homepage), Convert.ToSql(info.Remark), info.Status.Unique, info.Modify, info.Unique);
+                cmdText = String.Format(CultureInfo.InvariantCulture, cmdText, Convert.ToSql(info.Name), Convert.ToSql(info.Homepage), Convert.ToSql(info.Remark), info.Status.Unique, info.Modify, info.Unique);
                 _Data.ExecuteNonQuery(cmdText);
             } catch {
                 throw;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Data;
 using System.Data.OleDb;
@@ -46,7 +47,7 @@ namespace Dallenex.Site.DAL.Blogs
 				szSql += "{0}, {1}, '{2}', '{3}', '{4}', {5}, '{6}', {7}, {8}, {9}, {10}, #{11}#, #{12}#)";
 				// Format argument order must match the placeholders {0} to {12} and the column
 				// list above.
-				szSql = string.Format(szSql, info.Unique.ToString(), info.Category.Unique.ToString(), Convert.ToSql(info.Title), Convert.ToSql(info.Brief), Convert.ToSql(info.Content), info.Author.Unique.ToString(), Convert.ToSql(info.Ip), info.Reads.ToString(), info.Comments.ToString(), info.Top.ToString(), info.Status.Unique.ToString(), info.Create.ToString(), info.Modify.ToString());
+				szSql = string.Format(szSql, info.Unique.ToString(), info.Category.Unique.ToString(), Convert.ToSql(info.Title), Convert.ToSql(info.Brief), Convert.ToSql(info.Content), info.Author.Unique.ToString(), Convert.ToSql(info.Ip), info.Reads.ToString(), info.Comments.ToString(), info.Top.ToString(), info.Status.Unique.ToString(), info.Create.ToString(CultureInfo.InvariantCulture), info.Modify.ToString(CultureInfo.InvariantCulture));
 				_Data.ExecuteNonQuery(szSql);
 			}
 			catch
@@ -77,7 +78,7 @@ namespace Dallenex.Site.DAL.Blogs
 				szSql += " where [Unique] = {8}";
 				// The row id is the last argument ({8}); an id that matches no row changes nothing
 				// and raises no error.
-				szSql = string.Format(szSql, info.Category.Unique.ToString(), Convert.ToSql(info.Title), Convert.ToSql(info.Brief), Convert.ToSql(info.Content), Convert.ToSql(info.Ip), info.Top.ToString(), info.Status.Unique.ToString(), info.Modify.ToString(), info.Unique.ToString());
+				szSql = string.Format(szSql, info.Category.Unique.ToString(), Convert.ToSql(info.Title), Convert.ToSql(info.Brief), Convert.ToSql(info.Content), Convert.ToSql(info.Ip), info.Top.ToString(), info.Status.Unique.ToString(), info.Modify.ToString(CultureInfo.InvariantCulture), info.Unique.ToString());
 				_Data.ExecuteNonQuery(szSql);
 			}
 			catch

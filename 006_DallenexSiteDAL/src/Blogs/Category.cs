@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Data.OleDb;
 using System.Collections;
 using Dallenex.Site.Data;
@@ -42,7 +43,7 @@ namespace Dallenex.Site.DAL.Blogs {
                 // literal). Numbers go in bare. String.Format writes the dates in the current
                 // culture's format.
                 cmdText += "{0}, '{1}', '{2}', {3}, #{4}#, #{5}#)";
-                cmdText = String.Format(cmdText, info.Unique, Convert.ToSql(info.Name), Convert.ToSql(info.Remark), info.Status.Unique, info.Create, info.Modify);
+                cmdText = String.Format(CultureInfo.InvariantCulture, cmdText, info.Unique, Convert.ToSql(info.Name), Convert.ToSql(info.Remark), info.Status.Unique, info.Create, info.Modify);
                 _Data.ExecuteNonQuery(cmdText);
             } catch {
                 throw;
@@ -63,7 +64,7 @@ namespace Dallenex.Site.DAL.Blogs {
                 cmdText += " [Status] = {2},";
                 cmdText += " [Modify] = #{3}#";
                 cmdText += " where [Unique] = {4}";
-                cmdText = String.Format(cmdText, Convert.ToSql(info.Name), Convert.ToSql(info.Remark), info.Status.Unique, info.Modify, info.Unique);
+                cmdText = String.Format(CultureInfo.InvariantCulture, cmdText, Convert.ToSql(info.Name), Convert.ToSql(info.Remark), info.Status.Unique, info.Modify, info.Unique);
                 _Data.ExecuteNonQuery(cmdText);
             } catch {
                 throw;
@@ -101,6 +102,8 @@ namespace Dallenex.Site.DAL.Blogs {
                 return info;
             } catch {
                 throw;
+            } finally {
+                _Data.CloseReader();
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Data;
 using System.Data.OleDb;
 using System.Collections;
@@ -23,7 +24,7 @@ namespace Dallenex.Site.DAL.Blogs
 			try {
 				string strSql = "insert into [Comment] ([Unique], [Article], [Title], [Content], [Author], [Visitor], [Ip], [Status], [Create], [Modify]) values (";
 				strSql += "{0}, {1}, '{2}', '{3}', {4}, '{5}', '{6}', {7}, #{8}#, #{9}#)";
-				strSql = string.Format(strSql, info.Unique.ToString(), info.Article.Unique.ToString(), Convert.ToSql(info.Title), Convert.ToSql(info.Content), info.Author.Unique.ToString(), Convert.ToSql(info.Visitor), Convert.ToSql(info.Ip), info.Status.Unique.ToString(), info.Create.ToString(), info.Modify.ToString());
+				strSql = string.Format(strSql, info.Unique.ToString(), info.Article.Unique.ToString(), Convert.ToSql(info.Title), Convert.ToSql(info.Content), info.Author.Unique.ToString(), Convert.ToSql(info.Visitor), Convert.ToSql(info.Ip), info.Status.Unique.ToString(), info.Create.ToString(CultureInfo.InvariantCulture), info.Modify.ToString(CultureInfo.InvariantCulture));
 				this._Data.ExecuteNonQuery(strSql);
 			} catch { throw; }
 		}
@@ -39,7 +40,7 @@ namespace Dallenex.Site.DAL.Blogs
 				strSql += " [Status] = {3},";
 				strSql += " [Modify] = #{4}#";
 				strSql += " where [Unique] = {5}";
-				strSql = string.Format(strSql, Convert.ToSql(info.Title), Convert.ToSql(info.Content), Convert.ToSql(info.Ip), info.Status.Unique.ToString(), info.Modify.ToString(), info.Unique.ToString());
+				strSql = string.Format(strSql, Convert.ToSql(info.Title), Convert.ToSql(info.Content), Convert.ToSql(info.Ip), info.Status.Unique.ToString(), info.Modify.ToString(CultureInfo.InvariantCulture), info.Unique.ToString());
 				this._Data.ExecuteNonQuery(strSql);
 			} catch { throw; }
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Data.OleDb;
 using System.Collections;
 using Dallenex.Site.Data;
@@ -38,7 +39,7 @@ namespace Dallenex.Site.DAL.General {
             try {
                 string cmdText = "insert into [Banner] ([Unique], [Title], [Content], [Author], [Status], [Create], [Modify]) values (";
                 cmdText += "{0}, '{1}', '{2}', {3}, {4}, #{5}#, #{6}#)";
-                cmdText = String.Format(cmdText, info.Unique, Convert.ToSql(info.Title), Convert.ToSql(info.Content), info.Author.Unique, info.Status.Unique, info.Create, info.Modify);
+                cmdText = String.Format(CultureInfo.InvariantCulture, cmdText, info.Unique, Convert.ToSql(info.Title), Convert.ToSql(info.Content), info.Author.Unique, info.Status.Unique, info.Create, info.Modify);
                 _Data.ExecuteNonQuery(cmdText);
             } catch {
                 throw;
@@ -59,7 +60,7 @@ namespace Dallenex.Site.DAL.General {
                 cmdText += " [Status] = {2},";
                 cmdText += " [Modify] = #{3}#";
                 cmdText += " where [Unique] = {4}";
-                cmdText = String.Format(cmdText, Convert.ToSql(info.Title), Convert.ToSql(info.Content), info.Status.Unique, info.Modify, info.Unique);
+                cmdText = String.Format(CultureInfo.InvariantCulture, cmdText, Convert.ToSql(info.Title), Convert.ToSql(info.Content), info.Status.Unique, info.Modify, info.Unique);
                 _Data.ExecuteNonQuery(cmdText);
             } catch {
                 throw;

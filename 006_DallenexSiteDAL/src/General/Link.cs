@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using Dallenex.Site.Data;
 using Dallenex.Site.Info.General;
@@ -47,8 +48,8 @@ namespace Dallenex.Site.DAL.General
                     Convert.ToSql(info.Url),
                     info.Author.Unique.ToString(),
                     info.Status.Unique.ToString(),
-                    info.Create.ToString(),
-                    info.Modify.ToString());
+                    info.Create.ToString(CultureInfo.InvariantCulture),
+                    info.Modify.ToString(CultureInfo.InvariantCulture));
                 _Data.ExecuteNonQuery(sql);
             }
             catch
@@ -75,7 +76,7 @@ namespace Dallenex.Site.DAL.General
                     Convert.ToSql(info.Title),
                     Convert.ToSql(info.Url),
                     info.Status.Unique.ToString(),
-                    info.Modify.ToString(),
+                    info.Modify.ToString(CultureInfo.InvariantCulture),
                     info.Unique.ToString());
                 _Data.ExecuteNonQuery(sql);
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Collections;
 using Dallenex.Site.Data;
@@ -53,10 +54,10 @@ namespace Dallenex.Site.DAL.Users
                     info.From.Unique.ToString(),
                     Convert.ToSql(info.Email),
                     info.Status.Unique.ToString(),
-                    info.Create.ToString(),
-                    info.Modify.ToString(),
+                    info.Create.ToString(CultureInfo.InvariantCulture),
+                    info.Modify.ToString(CultureInfo.InvariantCulture),
                     info.Times.ToString(),
-                    info.Last.ToString());
+                    info.Last.ToString(CultureInfo.InvariantCulture));
                 _Data.ExecuteNonQuery(sql);
             }
             catch
@@ -89,7 +90,7 @@ namespace Dallenex.Site.DAL.Users
                     info.Admin.ToString(),
                     Convert.ToSql(info.Email),
                     info.Status.Unique.ToString(),
-                    info.Modify.ToString(),
+                    info.Modify.ToString(CultureInfo.InvariantCulture),
                     info.Unique.ToString());
                 _Data.ExecuteNonQuery(sql);
             }
@@ -111,7 +112,7 @@ namespace Dallenex.Site.DAL.Users
                 sql += " [Times] = [Times] + 1, ";
                 sql += " [Last] = #{0}#";
                 sql += " where [Unique] = {1}";
-                sql = String.Format(sql, info.Last.ToString(), info.Unique.ToString());
+                sql = String.Format(sql, info.Last.ToString(CultureInfo.InvariantCulture), info.Unique.ToString());
                 _Data.ExecuteNonQuery(sql);
             }
             catch
