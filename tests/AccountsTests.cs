@@ -76,6 +76,10 @@ namespace Dallenex.Site.Tests
             browser.Submit("Loginer_Login", "Loginer_Username", "admin", "Loginer_Password", "admin2026", "Loginer_Validation", "WRONG", "Loginer_Cookie", "on");
             Assert.Contains("验证码不正确，请重新输入！", browser.Alerts());
             Assert.Null(browser.Cookies.GetCookies(new Uri(browser.Url))["Username"]);
+            Browser noImage = new Browser(_Site);
+            noImage.Get("/Users/Login.aspx");
+            noImage.Submit("Loginer_Login", "Loginer_Username", "admin", "Loginer_Password", "admin2026", "Loginer_Validation", "WRONG");
+            Assert.Contains("验证码不正确，请重新输入！", noImage.Alerts());
 
             // What the form does once the captcha matches.
             BLL.Users.User users = new BLL.Users.User();
@@ -95,6 +99,10 @@ namespace Dallenex.Site.Tests
             Assert.EndsWith("/Users/Password.aspx", browser.Url);
             Assert.Contains("Passworder_Old", html);
             Assert.Contains("用 户 名：admin", browser.Get("/Default.aspx"));
+
+            Browser nameOnly = new Browser(_Site);
+            nameOnly.Cookies.Add(new System.Net.Cookie("Username", "admin", "/", "127.0.0.1"));
+            Assert.Contains("Loginer_Username", nameOnly.Get("/Default.aspx"));
         }
 
         [Fact]
@@ -111,6 +119,10 @@ namespace Dallenex.Site.Tests
             string password = Regex.Match(_Site.Mails("forget@example.org", 1).Single(), "密　码：<[^>]*>([^<]*)<").Groups[1].Value;
             Assert.Equal(6, password.Length);
             Assert.Equal("forget", new BLL.Users.User().GetUser("forget", password).Username);
+
+            DataRulesTests.AddUser("nomail", "nomail.example.org", "NOMAIL", Status.User.Normal, DateTime.Now);
+            browser.Submit("Forgeter_Ok", "Forgeter_Textbox", "nomail.example.org");
+            Assert.StartsWith("您的密码已经被重置，但邮件发送失败", browser.Alerts().Single());
         }
 
         [Fact]
@@ -121,6 +133,8 @@ namespace Dallenex.Site.Tests
             browser.Get("/Users/Password.aspx");
             browser.Submit("Passworder_Ok", "Passworder_Old", "wrong", "Passworder_New", "newer123", "Passworder_Confirm", "newer123");
             Assert.Contains("原密码不正确，请重新输入！", browser.Alerts());
+            browser.Submit("Passworder_Ok", "Passworder_Old", "secret", "Passworder_New", "newer123", "Passworder_Confirm", "newer124");
+            Assert.Contains("新密码和确认密码不相同，请重新输入！", browser.Alerts());
 
             browser.Submit("Passworder_Ok", "Passworder_Old", "secret", "Passworder_New", "newer123", "Passworder_Confirm", "newer123");
             Assert.Contains("更改密码成功！", browser.Alerts());
@@ -177,6 +191,8 @@ namespace Dallenex.Site.Tests
             DataRulesTests.AddUser("plain", "plain@example.org", "PLAIN", Status.User.Normal, DateTime.Now);
             Browser user = LoggedIn("plain", "secret");
             user.Get("/Admin/News.aspx");
+            Assert.EndsWith("/Users/Index.aspx", user.Url);
+            user.Get("/Admin/User.aspx");
             Assert.EndsWith("/Users/Index.aspx", user.Url);
         }
     }

@@ -165,10 +165,13 @@ namespace Dallenex.Site.Tests
             _Admin.Submit("Detailer_Ok", "Detailer_Email", "member1@example.org");
             Assert.Contains("该电子邮箱已被注册，不能使用！", _Admin.Alerts());
 
+            new BLL.Allies.Ally().Insert(new Info.Allies.Ally { Name = "友站", Homepage = "/", Remark = "", Status = new Status { Unique = (long)Status.Ally.Normal }, Create = DateTime.Now, Modify = DateTime.Now });
             _Admin.Get(link);
-            _Admin.Submit("Detailer_Ok", "Detailer_Admin", "on", "Detailer_Status", "84");
+            _Admin.Submit("Detailer_Ok", "Detailer_Nickname", "新昵称", "Detailer_Admin", "on", "Detailer_Status", "84");
             Assert.Contains("更改用户信息成功！", _Admin.Alerts());
+            Assert.Matches("<option[^>]*selected[^>]*>本站<", _Admin.Html);
             Info.Users.User user = new BLL.Users.User().GetUser(long.Parse(link.Split('=')[1]));
+            Assert.Equal("新昵称", user.Nickname);
             Assert.True(user.Admin);
             Assert.Equal((long)Status.User.Lock, user.Status.Unique);
         }

@@ -106,7 +106,7 @@ namespace Dallenex.Site.Tests
         public void ReadArticle_ShowsItsPartsAndCountsEachRead()
         {
             long category = DataRulesTests.AddCategory("阅读分类");
-            long article = DataRulesTests.AddArticle(category, "阅读文章", new DateTime(2026, 1, 2, 3, 4, 5));
+            long article = DataRulesTests.AddArticle(category, "阅读文章 C<T>", new DateTime(2026, 1, 2, 3, 4, 5));
             Browser browser = new Browser(_Site);
 
             string html = browser.Get("/Blogs/Read.aspx?Unique=" + article);
@@ -117,6 +117,8 @@ namespace Dallenex.Site.Tests
             Assert.Contains("【阅读：0】", html);
             Assert.Contains("【阅读：1】", browser.Get("/Blogs/Read.aspx?Unique=" + article));
             Assert.Contains("Commenter_Editor", html);
+            Assert.Contains("阅读文章 C&lt;T&gt;", html);
+            Assert.DoesNotContain("<T>", html + browser.Get("/Blogs/Index.aspx?Category=" + category));
         }
 
         [Fact]
@@ -259,6 +261,8 @@ namespace Dallenex.Site.Tests
             Assert.Equal("image/Gif", type);
             Assert.Equal("GIF8", System.Text.Encoding.ASCII.GetString(gif, 0, 4));
             Assert.Equal((int)Math.Ceiling(5 * 11.5), gif[6] + gif[7] * 256);
+            // The code's characters come from all ten digits and 26 capital letters.
+            Assert.Equal(36, Common.Function.GetRandomCode(2000).Distinct().Count());
         }
     }
 }

@@ -94,7 +94,7 @@ namespace Dallenex.Site
         {
             try
             {
-                if ( this.Page.Session["User"] == null && HttpContext.Current.Request.Cookies["Username"] != null )
+                if ( this.Page.Session["User"] == null && HttpContext.Current.Request.Cookies["Username"] != null && HttpContext.Current.Request.Cookies["Password"] != null )
                 {
                     HttpCookie cookie = HttpContext.Current.Request.Cookies["Username"];
 

@@ -141,16 +141,16 @@ namespace Dallenex.Site.Common
                     // Masking the sign bit keeps num non-negative, so both remainders below stay
                     // in range.
                     num = BitConverter.ToInt32(buffer, 0) & int.MaxValue;
-                    // Even values give a digit and odd values a capital letter: 36 gives 36 % 10 =
-                    // 6, so '6'; 37 gives 37 % 26 = 11, so 'A' + 11 = 'L'. A length of zero or
-                    // less returns an empty string.
+                    // Even values give a digit and odd values a capital letter, both from the rest
+                    // of the bits: 36 gives 18 % 10 = 8, so '8'; 37 gives 18 % 26 = 18, so 'A' + 18
+                    // = 'S'. A length of zero or less returns an empty string.
                     if (num % 2 == 0)
                     {
-                        ch = (char)(0x30 + (ushort)(num % 10));
+                        ch = (char)(0x30 + (ushort)((num / 2) % 10));
                     }
                     else
                     {
-                        ch = (char)(0x41 + (ushort)(num % 0x1a));
+                        ch = (char)(0x41 + (ushort)((num / 2) % 0x1a));
                     }
                     code += ch.ToString();
                 }
@@ -341,7 +341,8 @@ namespace Dallenex.Site.Common
             try
             {
                 // A missing parameter throws when error is true and otherwise returns -1. A
-                // present but empty or non-numeric value throws FormatException whatever error is.
+                // present but empty, negative or non-numeric value throws FormatException whatever
+                // error is.
                 if (page.Request.QueryString[name] == null && error)
                     throw new ArgumentNullException(string.Format("{0} can not be null.", name));
 
@@ -450,7 +451,7 @@ namespace Dallenex.Site.Common
             {
                 bool result = IsNumeric(value);
                 if (value.IndexOf(".") > 0) result = false;
-                if (value.IndexOf("-") > 0) result = false;
+                if (value.IndexOf("-") >= 0) result = false;
                 return result;
             }
             catch

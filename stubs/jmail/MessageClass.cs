@@ -1,6 +1,7 @@
 // Stand-in for the JMail COM component (jmail.MessageClass), which does not exist off Windows.
 // It holds only the members that 004 Common.cs calls; Send hands the message to System.Net.Mail.
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Mail;
 using System.Text;
@@ -10,6 +11,7 @@ namespace jmail
     public class MessageClass
     {
         private MailMessage _Message = new MailMessage();
+        private List<string[]> _Recipients = new List<string[]>();
 
         public bool Silent { get; set; }
         public bool Logging { get; set; }
@@ -22,9 +24,12 @@ namespace jmail
         public string Subject { get; set; }
         public string Body { get; set; }
 
+        /// <summary>
+        /// Keeps the recipient; its address is read when the message is sent, so a bad one fails the send.
+        /// </summary>
         public void AddRecipient(string email, string name, string key)
         {
-            _Message.To.Add(new MailAddress(email, name));
+            _Recipients.Add(new[] { email, name });
         }
 
         /// <summary>
@@ -35,6 +40,8 @@ namespace jmail
             try
             {
                 Encoding encoding = Encoding.GetEncoding(Charset);
+                foreach (string[] recipient in _Recipients)
+                    _Message.To.Add(new MailAddress(recipient[0], recipient[1]));
                 _Message.From = new MailAddress(From, FromName, encoding);
                 _Message.Subject = Subject;
                 _Message.SubjectEncoding = encoding;

@@ -338,7 +338,7 @@ namespace Dallenex.Site.Controls.Admin
         {
             try
             {
-                if (_Code.Text.ToUpper() != Page.Session["Code"].ToString().ToUpper())
+                if (Page.Session["Code"] == null || _Code.Text.ToUpper() != Page.Session["Code"].ToString().ToUpper())
                 {
                     Javascript.Alert(Page, "验证码不正确，请重新输入！");
                     return;
@@ -379,7 +379,7 @@ namespace Dallenex.Site.Controls.Admin
         {
             try
             {
-                if (_Code.Text.ToUpper() != Page.Session["Code"].ToString().ToUpper())
+                if (Page.Session["Code"] == null || _Code.Text.ToUpper() != Page.Session["Code"].ToString().ToUpper())
                 {
                     Javascript.Alert(Page, "验证码不正确，请重新输入！");
                     return;

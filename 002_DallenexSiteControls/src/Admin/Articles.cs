@@ -94,9 +94,9 @@ namespace Dallenex.Site.Controls.Admin
                 {
                     Info.Blogs.Article model = (Info.Blogs.Article)results[i];
                     
-                    string categroyname = model.Category.Name;
+                    string categroyname = HttpUtility.HtmlEncode(model.Category.Name);
                     string articletitle = String.Format("<a href=\"/Admin/Write.aspx?Unique={0}\" class='A-Main'>{1}</a>",
-                        model.Unique, model.Title);
+                        model.Unique, HttpUtility.HtmlEncode(model.Title));
                     string state = model.Status.Name;
                     
                     content += "  <tr>\n";

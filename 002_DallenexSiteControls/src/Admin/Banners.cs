@@ -132,7 +132,7 @@ namespace Dallenex.Site.Controls.Admin
 					// 创建标题
 
 					System.TimeSpan ts = System.DateTime.Now - banner.Create;
-					string title = string.Format("<a href=\"/Admin/Banner.aspx?Unique={0}\" class='A-Main'>{1}</a>", banner.Unique.ToString(), banner.Title);
+					string title = string.Format("<a href=\"/Admin/Banner.aspx?Unique={0}\" class='A-Main'>{1}</a>", banner.Unique.ToString(), HttpUtility.HtmlEncode(banner.Title));
 					if (ts.TotalHours < 48) title += "&nbsp;<img src=\"/Images/New.gif\" width=\"21\" height=\"9\" />";
 
 					// 进行内容的显示

@@ -38,7 +38,7 @@ namespace Dallenex.Site.Controls.Admin
                 {
                     try
                     {
-                        Function.IsLogined(Page, Function.Type.User);
+                        Function.IsLogined(Page, Function.Type.Admin);
 
                         if (_Unique == -1) Insert();
                         if (_Unique != -1) Update();
@@ -81,7 +81,7 @@ namespace Dallenex.Site.Controls.Admin
         {
             try
             {
-                Function.IsLogined(Page, Function.Type.User);
+                Function.IsLogined(Page, Function.Type.Admin);
 
                 // -1 means there is no "Unique" value, i.e. add mode.
                 _Unique = Function.GetNumber(Page, "Unique", false);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Dallenex.Site.Common;
@@ -100,7 +101,7 @@ namespace Dallenex.Site.Controls.Admin
                 var category = (Category) categories[i];
                 var days = DateTime.Now - category.Create;
                 var line = string.Format("<a href=\"/Admin/Category.aspx?Unique={0}\" class='A-Main'>{1}</a>",
-                                         category.Unique.ToString(), category.Name);
+                                         category.Unique.ToString(), HttpUtility.HtmlEncode(category.Name));
                 // Marked new when created less than 48 hours ago. For example, 47 hours old shows
                 // the icon and 49 hours old does not.
                 if (days.TotalHours < 48) line += "&nbsp;<img src=\"/Images/New.gif\" width=\"21\" height=\"9\" />";

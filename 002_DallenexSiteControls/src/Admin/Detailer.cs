@@ -142,10 +142,9 @@ namespace Dallenex.Site.Controls.Admin
                     ListItem item = new ListItem(ally.Name, ally.Unique.ToString());
                     _From.Items.Add(item);
 
-                    // The stored partner is preselected only for a real user on the first request;
-                    // on a postback the selection is left as it is. A user with no partner gets no
-                    // explicit selection.
-                    if (_Unique != -1 && !Page.IsPostBack && info.From != null && ally.Unique == info.From.Unique)
+                    // The stored partner is preselected for a real user, also when the form is rebuilt
+                    // after a save. A user with no partner gets no explicit selection.
+                    if (_Unique != -1 && info.From != null && ally.Unique == info.From.Unique)
                     {
                         // The current selection is cleared first so only one item ends up
                         // selected.
@@ -389,6 +388,7 @@ namespace Dallenex.Site.Controls.Admin
                 // 设置用户修改信息
                 Dallenex.Site.Info.Users.User info = GetUser(_Unique);
                 info.Username = _Username.Text.Trim();
+                info.Nickname = _Nickname.Text.Trim();
                 info.Admin = _Admin.Checked;
                 info.From = from;
                 info.Email = _Email.Text.Trim();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Dallenex.Site.Common;
@@ -94,7 +95,7 @@ namespace Dallenex.Site.Controls.Admin
 
                     TimeSpan span = DateTime.Now - info.Create;
 
-                    string title = string.Format("<a href=\"/Admin/Link.aspx?Unique={0}\" class='A-Main'>{1}</a>", info.Unique.ToString(), info.Title);
+                    string title = string.Format("<a href=\"/Admin/Link.aspx?Unique={0}\" class='A-Main'>{1}</a>", info.Unique.ToString(), HttpUtility.HtmlEncode(info.Title));
                     if (span.TotalHours < 48)
                     {
                         title += "&nbsp;<img src=\"/Images/New.gif\" width=\"21\" height=\"9\" />";

@@ -89,7 +89,7 @@ namespace Dallenex.Site.Controls.Admin
 
                     TimeSpan Span = DateTime.Now - news.Create;
                     string title = string.Format("<a href=\"/Admin/News.aspx?Unique={0}\" class='A-Main'>{1}&nbsp;{2}</a>",
-                        news.Unique.ToString(), news.Title, create);
+                        news.Unique.ToString(), HttpUtility.HtmlEncode(news.Title), create);
                     if (Span.TotalHours < 48)
                         title += "&nbsp;<img src=\"/Images/New.gif\" width=\"21\" height=\"9\" />";
 

@@ -48,7 +48,7 @@ namespace Dallenex.Site.Controls.Admin
         {
             try
             {
-                Function.IsLogined(Page, Function.Type.User);
+                Function.IsLogined(Page, Function.Type.Admin);
 
                 _Number = Function.GetNumber(Page, "Number", false);
                 if (_Number == -1) _Number = 1;
@@ -88,7 +88,7 @@ namespace Dallenex.Site.Controls.Admin
                     string _Username = string.Format("<a href=\"/Admin/Detail.aspx?Unique={0}\" class='A-Main'>{1}</a>", _User.Unique, HttpUtility.HtmlEncode(_User.Username));
                     string _Nickname = HttpUtility.HtmlEncode(_User.Nickname);
                     string _Admin = _User.Admin ? "是" : "否";
-                    string _From = string.Format("<a href=\"#\" onclick=\"Read('{0}');\" class='A-Main'>{1}</a>", _User.From.Homepage, HttpUtility.HtmlEncode(_User.From.Name));
+                    string _From = string.Format("<a href=\"#\" onclick=\"Read('{0}');\" class='A-Main'>{1}</a>", HttpUtility.HtmlAttributeEncode(HttpUtility.JavaScriptStringEncode(_User.From.Homepage)), HttpUtility.HtmlEncode(_User.From.Name));
                     string _Email = HttpUtility.HtmlEncode(_User.Email);
                     string _Status = HttpUtility.HtmlEncode(_User.Status.Name);
 

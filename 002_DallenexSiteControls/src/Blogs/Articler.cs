@@ -131,8 +131,8 @@ namespace Dallenex.Site.Controls.Blogs
 
 				// 生成统计字符串
 
-				string states = string.Format("[分类：{0}]&nbsp;", article.Category.Name);
-				states += string.Format("[作者：<a href=\"#\" onclick=\"Read('/Users/View.aspx?Unique={0}');\" class=\"A-Main\">{1}</a>]&nbsp;", article.Author.Unique.ToString(), article.Author.Username);
+				string states = string.Format("[分类：{0}]&nbsp;", HttpUtility.HtmlEncode(article.Category.Name));
+				states += string.Format("[作者：<a href=\"#\" onclick=\"Read('/Users/View.aspx?Unique={0}');\" class=\"A-Main\">{1}</a>]&nbsp;", article.Author.Unique.ToString(), HttpUtility.HtmlEncode(article.Author.Username));
 				states += string.Format("[发表：{0}]&nbsp;", article.Create.ToString("yyyy-MM-dd HH:mm:ss"));
 				if (article.Create != article.Modify) states += string.Format("[修改：{0}]&nbsp;", article.Modify.ToString("yyyy-MM-dd HH:mm:ss"));
 				if (this._IsAuthor) states += string.Format("[<a href=\"/Admin/Write.aspx?Unique={0}\" class=\"A-Main\">管理</a>]&nbsp;", this._Unique);
@@ -141,7 +141,7 @@ namespace Dallenex.Site.Controls.Blogs
 				// 创建标题
 
 				System.TimeSpan ts = System.DateTime.Now - article.Create;
-				string title = string.Format("<b>{0}</b>", article.Title);
+				string title = string.Format("<b>{0}</b>", HttpUtility.HtmlEncode(article.Title));
 				if (ts.TotalHours < 48) title += "&nbsp;<img src=\"/Images/New.gif\" width=\"21\" height=\"9\" />";
 
 				// 显示内容

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Dallenex.Site.Info.Blogs;
@@ -295,7 +296,7 @@ namespace Dallenex.Site.Controls.Blogs
                 string html = string.Empty;
 
                 string stat = string.Empty;
-                stat += string.Format(@"[作者：<a href=""/Users/View.aspx?Unique={0}"" class=""A-Main"">{1}</a>]&nbsp;", info.Author.Unique.ToString(), info.Author.Username);
+                stat += string.Format(@"[作者：<a href=""/Users/View.aspx?Unique={0}"" class=""A-Main"">{1}</a>]&nbsp;", info.Author.Unique.ToString(), HttpUtility.HtmlEncode(info.Author.Username));
                 stat += string.Format("[发表：{0}]&nbsp;", info.Create.ToString("HH:mm:ss"));
                 if (info.Create != info.Modify)
                 {
@@ -305,7 +306,7 @@ namespace Dallenex.Site.Controls.Blogs
                 stat += string.Format(@"[<a href=""/Blogs/Read.aspx?Unique={0}#Comments"" class=""A-Main"">评论：{1}</a>]", info.Unique.ToString(), info.Comments.ToString());
                 TimeSpan span = DateTime.Now - info.Create;
 
-                string title = string.Format(@"<a href=""/Blogs/Read.aspx?Unique={0}"" class=""A-Main""><b>{1}</b></a>", info.Unique.ToString(), info.Title);
+                string title = string.Format(@"<a href=""/Blogs/Read.aspx?Unique={0}"" class=""A-Main""><b>{1}</b></a>", info.Unique.ToString(), HttpUtility.HtmlEncode(info.Title));
                 if (span.TotalHours < 48)
                 {
                     title += @"&nbsp;<img src=""/Images/New.gif"" width=""21"" height=""9"" />";

@@ -69,7 +69,7 @@ namespace Dallenex.Site.Controls.Blogs
 
 					content += "  <tr>\n";
 					content += "    <td valign=\"top\" width=\"8\"><img src=\"/Images/Arrow.gif\" width=\"4\" height=\"14\"></td>\n";
-					content += "    <td><a href=\"/Blogs/Index.aspx?Category=" + category.Unique + "\" class=\"A-Main\">" + category.Name + "</a></td>\n";
+					content += "    <td><a href=\"/Blogs/Index.aspx?Category=" + category.Unique + "\" class=\"A-Main\">" + HttpUtility.HtmlEncode(category.Name) + "</a></td>\n";
 					content += "  </tr>\n";
 				}
 				content += "</table>\n";

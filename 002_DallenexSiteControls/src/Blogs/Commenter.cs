@@ -305,7 +305,7 @@ namespace Dallenex.Site.Controls.Blogs
                         return;
                     }
                 }
-                if (_Code.Text.ToUpper() != this.Page.Session["Code"].ToString().ToUpper())
+                if (this.Page.Session["Code"] == null || _Code.Text.ToUpper() != this.Page.Session["Code"].ToString().ToUpper())
                 {
                     Javascript.Alert(this.Page, "验证码不正确，请重新输入！");
                     return;
@@ -359,11 +359,13 @@ namespace Dallenex.Site.Controls.Blogs
         {
             try
             {
-                if (_Code.Text.ToUpper() != this.Page.Session["Code"].ToString().ToUpper())
+                if (this.Page.Session["Code"] == null || _Code.Text.ToUpper() != this.Page.Session["Code"].ToString().ToUpper())
                 {
                     Javascript.Alert(this.Page, "验证码不正确，请重新输入！");
                     return;
                 }
+                // Only the author of the comment may change it.
+                if (_Author == null || new BLL.Blogs.Comment().GetComment(long.Parse(_Hidden.Value)).Author.Unique != _Author.Unique) return;
                 
                 Status status = new Status();
                 status.Unique = 51;

@@ -225,7 +225,7 @@ namespace Dallenex.Site.Controls.Blogs
 
 					// 获取内容
 
-					string detail = comment.Content;
+					string detail = new Ganss.Xss.HtmlSanitizer().Sanitize(comment.Content);
 					if (comment.Status.Unique == (int)Dallenex.Site.Info.Status.Comment.Hide) detail = "(该回复已被隐藏。)";
 
 					// 进行标题内容的显示
@@ -316,6 +316,11 @@ namespace Dallenex.Site.Controls.Blogs
 
 				Dallenex.Site.BLL.Blogs.Comment business = new Dallenex.Site.BLL.Blogs.Comment();
 				Dallenex.Site.Info.Blogs.Comment entity = business.GetComment(unique);
+
+				// 只有管理员，或删除自己评论的作者，才能更改状态
+
+				Dallenex.Site.Info.Users.User user = (Dallenex.Site.Info.Users.User)this.Page.Session["User"];
+				if (user == null || (!user.Admin && (user.Unique != entity.Author.Unique || comment != Dallenex.Site.Info.Status.Comment.Delete))) return;
 				entity.Ip = this.Page.Request.ServerVariables["REMOTE_ADDR"];
 				entity.Status = status;
 				entity.Modify = System.DateTime.Now;

@@ -81,6 +81,7 @@ namespace Dallenex.Site.Controls.Blogs
         {
             try
             {
+                base.OnPreRender(e);
                 Page.Culture = "zh-CN";
                 this.DayHeaderStyle.Font.Size = 9;
             }

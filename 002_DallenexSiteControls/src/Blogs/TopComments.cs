@@ -69,7 +69,7 @@ namespace Dallenex.Site.Controls.Blogs
 
 					content += "  <tr>\n";
 					content += "    <td valign=\"top\" width=\"8\"><img src=\"/Images/Arrow.gif\" width=\"4\" height=\"14\"></td>\n";
-					content += "    <td class=\"Title\"><a href=\"/Blogs/Read.aspx?Unique=" + article.Unique + "\" class=\"A-Main\">" + article.Title + "(" + article.Comments.ToString() + ")</a></td>\n";
+					content += "    <td class=\"Title\"><a href=\"/Blogs/Read.aspx?Unique=" + article.Unique + "\" class=\"A-Main\">" + HttpUtility.HtmlEncode(article.Title) + "(" + article.Comments.ToString() + ")</a></td>\n";
 					content += "  </tr>\n";
 				}
 

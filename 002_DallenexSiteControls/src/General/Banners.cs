@@ -69,8 +69,8 @@ namespace Dallenex.Site.Controls.General
 					// 创建标题
 
 					System.TimeSpan ts = System.DateTime.Now - banner.Create;
-					string title = string.Format("<a href=\"#\" onclick=\"Read('/General/Read.aspx?Type=Banner&Unique={0}');\" class='A-Main'>{1}</a>", banner.Unique.ToString(), banner.Title);
-					if (ts.TotalHours < 248) title += "&nbsp;<img src=\"/Images/New.gif\" width=\"21\" height=\"9\" />";
+					string title = string.Format("<a href=\"#\" onclick=\"Read('/General/Read.aspx?Type=Banner&Unique={0}');\" class='A-Main'>{1}</a>", banner.Unique.ToString(), HttpUtility.HtmlEncode(banner.Title));
+					if (ts.TotalHours < 48) title += "&nbsp;<img src=\"/Images/New.gif\" width=\"21\" height=\"9\" />";
 					if (i != banners.Count - 1) title += "&nbsp;&nbsp;";
 
 					// 进行内容的显示

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Dallenex.Site.BLL.General;
@@ -40,7 +41,7 @@ namespace Dallenex.Site.Controls.General
                     if (DateTime.Now.ToString("yyyy-MM-dd") == model.Create.ToString("yyyy-MM-dd")) date = model.Create.ToString("HH:mm:ss");
                     TimeSpan span = DateTime.Now - model.Create;
                     string anchor = String.Format("<a href=\"#\" onclick=\"Read('/General/Read.aspx?Type=News&Unique={0}');\" class='A-Main'>{1}&nbsp;{2}</a>",
-                        model.Unique.ToString(), model.Title, date);
+                        model.Unique.ToString(), HttpUtility.HtmlEncode(model.Title), date);
                     if (span.TotalHours < 48) anchor += "&nbsp;<img src=\"/Images/New.gif\" width=\"21\" height=\"9\" />";
                     
                     content += "  <tr>\n";

@@ -244,9 +244,10 @@ namespace Dallenex.Site.Controls.Users
                 Dallenex.Site.BLL.Users.User bll = new Dallenex.Site.BLL.Users.User();
                 bll.Update(_User);
 
-                Send(_Email.Text.Trim(), _User.Code, _User.Username, _User.Password);
-
-                Dallenex.Site.Common.Javascript.Alert(this.Page, "更改信息成功！请登录您的邮箱，按照邮件中的指示完成更改信息的最后一步。");
+                if (!Send(_Email.Text.Trim(), _User.Code, _User.Username, _User.Password))
+                    Dallenex.Site.Common.Javascript.Alert(this.Page, "更改信息成功！但验证邮件发送失败，请在“我的帐户”中再次发送验证邮件。");
+                else
+                    Dallenex.Site.Common.Javascript.Alert(this.Page, "更改信息成功！请登录您的邮箱，按照邮件中的指示完成更改信息的最后一步。");
             }
             catch
             {

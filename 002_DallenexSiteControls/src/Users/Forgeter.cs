@@ -218,7 +218,11 @@ namespace Dallenex.Site.Controls.Users
                 Dallenex.Site.BLL.Users.User bll = new Dallenex.Site.BLL.Users.User();
                 bll.Password(info);
 
-                SendMail(email);
+                if (!SendMail(email))
+                {
+                    Dallenex.Site.Common.Javascript.Alert(this.Page, "您的密码已经被重置，但邮件发送失败，请稍后重新找回密码！");
+                    return;
+                }
 
                 Dallenex.Site.Common.Javascript.Alert(this.Page, "您的密码已经被重置，并已发送到您指定的邮箱了！\\n请登录您的邮箱获取新密码。");
             }

@@ -106,7 +106,7 @@ namespace Dallenex.Site.Controls.Users
             {
                 if (Page.Session["User"] == null)
                 {
-                    if (HttpContext.Current.Request.Cookies["Username"] != null)
+                    if (HttpContext.Current.Request.Cookies["Username"] != null && HttpContext.Current.Request.Cookies["Password"] != null)
                     {
                         HttpCookie _Cookie;
 
@@ -283,7 +283,7 @@ namespace Dallenex.Site.Controls.Users
         {
             try
             {
-                if (_Code.Text.ToUpper() == Page.Session["Code"].ToString().ToUpper())
+                if (Page.Session["Code"] != null && _Code.Text.ToUpper() == Page.Session["Code"].ToString().ToUpper())
                 {
                     string _Name = _Username.Text.Trim();
                     string _Pwd = _Password.Text.Trim();

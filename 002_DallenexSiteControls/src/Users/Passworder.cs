@@ -255,6 +255,17 @@ namespace Dallenex.Site.Controls.Users
                 return;
             }
 
+            if (_New.Text.Trim() == string.Empty)
+            {
+                Javascript.Alert(Page, "新密码不能为空，请重新输入！");
+                return;
+            }
+            if (_New.Text.Trim() != _Confirm.Text.Trim())
+            {
+                Javascript.Alert(Page, "新密码和确认密码不相同，请重新输入！");
+                return;
+            }
+
             // |保存信息。
             user.Password = _New.Text.Trim();
 

@@ -327,9 +327,10 @@ namespace Dallenex.Site.Controls.Users
                 HttpContext.Current.Response.Cookies.Add(cookie);
             }
 
-            SendMail(email, code, username, password);
-
-            Javascript.Alert(Page, "注册用户成功！请登录您的邮箱，按照邮件中的指示完成注册用户的最后一步。\\n感谢您注册成为我们的用户！");
+            if (!SendMail(email, code, username, password))
+                Javascript.Alert(Page, "注册用户成功！但验证邮件发送失败，请在“我的帐户”中再次发送验证邮件。");
+            else
+                Javascript.Alert(Page, "注册用户成功！请登录您的邮箱，按照邮件中的指示完成注册用户的最后一步。\\n感谢您注册成为我们的用户！");
 
             Javascript.Href(Page, "/Users/Redirect.aspx");
         }

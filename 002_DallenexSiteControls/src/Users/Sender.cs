@@ -265,7 +265,11 @@ namespace Dallenex.Site.Controls.Users
 				// 发送邮件
 
 				Dallenex.Site.Info.Users.User user = Function.GetUser(this.Page);
-				this.SendMail(user.Email, user.Code, user.Username, user.Password);
+				if (!this.SendMail(user.Email, user.Code, user.Username, user.Password))
+				{
+					Javascript.Alert(this.Page, "验证邮件发送失败，请稍后再次发送！");
+					return;
+				}
 
 				// 进行提示
 

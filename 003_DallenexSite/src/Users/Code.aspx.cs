@@ -60,7 +60,7 @@ namespace Dallenex.Site.Users
                     int y1 = random.Next(b.Height);
                     int y2 = random.Next(b.Height);
 
-                    g.DrawLine(new Pen(Color.Silver), x1, y1, x2, y2);
+                    using (Pen pen = new Pen(Color.Silver)) g.DrawLine(pen, x1, y1, x2, y2);
                 }
 
                 //To output the character string
@@ -74,6 +74,8 @@ namespace Dallenex.Site.Users
                     false);
 
                 g.DrawString(code, font, brush, 2, 2);
+                font.Dispose();
+                brush.Dispose();
 
                 //To draw some dithers
                 for ( int i = 0; i < 25; i ++ ) 
@@ -85,7 +87,7 @@ namespace Dallenex.Site.Users
                 }
 
                 //To draw the border
-                g.DrawRectangle(new Pen(Color.FromArgb(127, 157, 185)), 0, 0, 
+                using (Pen border = new Pen(Color.FromArgb(127, 157, 185))) g.DrawRectangle(border, 0, 0, 
                     b.Width - 1, b.Height - 1);
                 MemoryStream ms = new MemoryStream();
 
