@@ -180,6 +180,7 @@ namespace Dallenex.Site.Controls.Blogs
 				// 生成回复列表
 
 				string content = string.Empty;
+				Ganss.Xss.HtmlSanitizer sanitizer = new Ganss.Xss.HtmlSanitizer();
 				for (int i = 0; i < comments.Count; i++)
 				{
 					// 进行回复列表列的切割
@@ -225,7 +226,7 @@ namespace Dallenex.Site.Controls.Blogs
 
 					// 获取内容
 
-					string detail = new Ganss.Xss.HtmlSanitizer().Sanitize(comment.Content);
+					string detail = sanitizer.Sanitize(comment.Content);
 					if (comment.Status.Unique == (int)Dallenex.Site.Info.Status.Comment.Hide) detail = "(该回复已被隐藏。)";
 
 					// 进行标题内容的显示
