@@ -34,8 +34,8 @@ namespace Dallenex.Site.Info {
 
         /// <summary>
         /// Members take 0 to 7 in declaration order, so Ally = 0 and User = 7. That is one less
-        /// than the matching Type.Status values, and reordering or inserting changes the stored
-        /// numbers.
+        /// than the matching Type.Status values. The [Unique] rows are named after the members,
+        /// so renaming one loses its counter.
         /// </summary>
         public enum Table { 
             /// <summary>
