@@ -9,7 +9,7 @@ namespace Dallenex.Site.Controls
         /// <summary>
         /// 添加子控件组
         /// </summary>
-        public void AddControles(params Control[] args)
+        public void AddControls(params Control[] args)
         {
             try
             {

@@ -197,36 +197,36 @@ namespace Dallenex.Site.Controls.Admin
 
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td class=\"Content\" width=\"13%\">分类：</td>\n"));
-                _Td.AddControles(new LiteralControl("    <td width=\"87%\">"), _Category, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td width=\"87%\">"), _Category, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td class=\"Content\">标题：</td>\n"));
-                _Td.AddControles(new LiteralControl("    <td>"), _Title, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td>"), _Title, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td colspan=\"2\" class=\"Content\">摘要：</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
-                _Td.AddControles(new LiteralControl("    <td colspan=\"2\">"), _Brief, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td colspan=\"2\">"), _Brief, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td colspan=\"2\" class=\"Content\">正文：</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
-                _Td.AddControles(new LiteralControl("    <td colspan=\"2\">"), _Content, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td colspan=\"2\">"), _Content, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td class=\"Content\">置顶：</td>\n"));
-                _Td.AddControles(new LiteralControl("    <td>"), _Top, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td>"), _Top, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td class=\"Content\">状态：</td>\n"));
-                _Td.AddControles(new LiteralControl("    <td>"), _Status, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td>"), _Status, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
@@ -236,7 +236,7 @@ namespace Dallenex.Site.Controls.Admin
                 _Td.Controls.Add(new LiteralControl("      <table cellpadding=\"0\" cellspacing=\"0\">\n"));
 
                 _Td.Controls.Add(new LiteralControl("        <tr>\n"));
-                _Td.AddControles(new LiteralControl("          <td width=\"58\">"), _Code, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("          <td width=\"58\">"), _Code, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("          <td width=\"6\"></td>\n"));
                 _Td.Controls.Add(new LiteralControl("          <td width=\"58\"><img src=\"/Users/Code.aspx\"></td>\n"));
                 _Td.Controls.Add(new LiteralControl("        </tr>\n"));
@@ -247,7 +247,7 @@ namespace Dallenex.Site.Controls.Admin
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
-                _Td.AddControles(new LiteralControl("    <td colspan=\"2\" align=\"right\">"), _Write, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td colspan=\"2\" align=\"right\">"), _Write, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
                 _Td.Controls.Add(new LiteralControl("</table>\n"));

@@ -143,20 +143,20 @@ namespace Dallenex.Site.Controls.Admin
                 _Td.Controls.Add(new LiteralControl("<table width=\"100%\" cellpadding=\"2\" cellspacing=\"2\">\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td class=\"Content\" width=\"13%\">名称：</td>\n"));
-                _Td.AddControles(new LiteralControl("    <td width=\"87%\">"), _Name, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td width=\"87%\">"), _Name, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td colspan=\"2\" class=\"Content\">备注：</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
-                _Td.AddControles(new LiteralControl("    <td colspan=\"2\">"), _Remark, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td colspan=\"2\">"), _Remark, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td class=\"Content\">状态：</td>\n"));
-                _Td.AddControles(new LiteralControl("    <td>"), _Status, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td>"), _Status, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
-                _Td.AddControles(new LiteralControl("    <td colspan=\"2\" align=\"right\">"), _Ok, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td colspan=\"2\" align=\"right\">"), _Ok, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("</table>\n"));   
             }

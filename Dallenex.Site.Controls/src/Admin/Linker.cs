@@ -148,19 +148,19 @@ namespace Dallenex.Site.Controls.Admin
                 _Td.Controls.Add(new LiteralControl("<table width=\"100%\" cellpadding=\"2\" cellspacing=\"2\">\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td class=\"Content\" width=\"13%\">标题：</td>\n"));
-                _Td.AddControles(new LiteralControl("    <td width=\"87%\">"), _Title, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td width=\"87%\">"), _Title, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td class=\"Content\">链接：</td>\n"));
-                _Td.AddControles(new LiteralControl("    <td>"), _Url, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td>"), _Url, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td class=\"Content\">状态：</td>\n"));
-                _Td.AddControles(new LiteralControl("    <td>"), _Status, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td>"), _Status, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
-                _Td.AddControles(new LiteralControl("    <td colspan=\"2\" align=\"right\">"), _Ok);
-                _Td.AddControles(new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td colspan=\"2\" align=\"right\">"), _Ok);
+                _Td.AddControls(new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("</table>\n"));
             }

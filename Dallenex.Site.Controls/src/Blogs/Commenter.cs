@@ -165,19 +165,19 @@ namespace Dallenex.Site.Controls.Blogs
                 _Td.Controls.Add(new LiteralControl("<table width=\"100%\" cellpadding=\"2\" cellspacing=\"2\">\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td class=\"Content\" width=\"13%\">标题：</td>\n"));
-                _Td.AddControles(
+                _Td.AddControls(
                     new LiteralControl("    <td colspan=\"4\" width=\"87%\">"), _Title, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td class=\"Content\">用户名：</td>\n"));
-                _Td.AddControles(
+                _Td.AddControls(
                     new LiteralControl("    <td width=\"26%\">"), _Username, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td width=\"108\">&nbsp;</td>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td class=\"Content\" width=\"13%\">验证码：</td>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td width=\"122\">\n"));
                 _Td.Controls.Add(new LiteralControl("      <table width=\"100%\" cellpadding=\"0\" cellspacing=\"0\">\n"));
                 _Td.Controls.Add(new LiteralControl("        <tr>\n"));
-                _Td.AddControles(
+                _Td.AddControls(
                     new LiteralControl("          <td width=\"58\">"), _Code, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("          <td width=\"6\"></td>\n"));
                 _Td.Controls.Add(new LiteralControl("          <td width=\"58\"><img src=\"/Users/Code.aspx\"></td>\n"));
@@ -189,11 +189,11 @@ namespace Dallenex.Site.Controls.Blogs
                 _Td.Controls.Add(new LiteralControl("    <td colspan=\"5\" class=\"Content\">正文：</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
-                _Td.AddControles(
+                _Td.AddControls(
                     new LiteralControl("    <td colspan=\"5\">"), _Editor, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
-                _Td.AddControles(
+                _Td.AddControls(
                     new LiteralControl("    <td colspan=\"5\" align=\"right\">"), _Write, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("</table>\n"));

@@ -117,7 +117,7 @@ namespace Dallenex.Site.Controls.Users
                 _Td.Controls.Add(new LiteralControl("        </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("      </table>\n"));
                 _Td.Controls.Add(new LiteralControl("    </td>\n"));
-                _Td.AddControles(new LiteralControl("    <td width=\"40%\">"), _Nickname, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td width=\"40%\">"), _Nickname, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td width=\"2%\">&nbsp;</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
@@ -131,11 +131,11 @@ namespace Dallenex.Site.Controls.Users
                 _Td.Controls.Add(new LiteralControl("        </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("      </table>\n"));
                 _Td.Controls.Add(new LiteralControl("    </td>\n"));
-                _Td.AddControles(new LiteralControl("    <td>"), _Email, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td>"), _Email, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td>*</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
-                _Td.AddControles(new LiteralControl("    <td colspan=\"3\" align=\"right\">"), _Ok, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td colspan=\"3\" align=\"right\">"), _Ok, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td colspan=\"3\" class=\"Content\">温馨提示：<br>　　1、带*号的项目为必填项。<br>　　2、请务必填写准确、常用的电子邮箱，这是您忘记密码时找回密码的唯一方式。<br>　　3、更改信息成功后，请登录您的邮箱，按照邮件中的指示完成更改信息的最后一步。<br>　　4、如果您长时间未收到验证邮箱的邮件，请在“我的帐户”管理平台中选中“再次发送验证邮件”复选框，然后单击“确定”按钮。</td>\n"));

@@ -110,11 +110,11 @@ namespace Dallenex.Site.Controls.Users
                 _Td.Controls.Add(new LiteralControl("        </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("      </table>\n"));
                 _Td.Controls.Add(new LiteralControl("    </td>\n"));
-                _Td.AddControles(new LiteralControl("    <td width=\"40%\">"), _Textbox, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td width=\"40%\">"), _Textbox, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td width=\"2%\">*</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
-                _Td.AddControles(new LiteralControl("    <td colspan=\"3\" align=\"right\">"), _Ok, new LiteralControl("</td>\n"));
+                _Td.AddControls(new LiteralControl("    <td colspan=\"3\" align=\"right\">"), _Ok, new LiteralControl("</td>\n"));
                 _Td.Controls.Add(new LiteralControl("  </tr>\n"));
                 _Td.Controls.Add(new LiteralControl("  <tr>\n"));
                 _Td.Controls.Add(new LiteralControl("    <td colspan=\"3\" class=\"Content\">温馨提示：<br>　　1、带*号的项目为必填项。<br>　　2、操作成功后，您的密码将被重置，并发送到您指定的邮箱。请登录您的邮箱获取新密码。<br>　　3、如果您长时间未收到找回密码的邮件，请重新尝试找回密码。</td>\n"));

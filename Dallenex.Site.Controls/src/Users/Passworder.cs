@@ -136,7 +136,7 @@ namespace Dallenex.Site.Controls.Users
             _Td.Controls.Add(new LiteralControl("        </tr>\n"));
             _Td.Controls.Add(new LiteralControl("      </table>\n"));
             _Td.Controls.Add(new LiteralControl("    </td>\n"));
-            _Td.AddControles(new LiteralControl("    <td width=\"40%\">"), _Old, new LiteralControl("</td>\n"));
+            _Td.AddControls(new LiteralControl("    <td width=\"40%\">"), _Old, new LiteralControl("</td>\n"));
             _Td.Controls.Add(new LiteralControl("    <td width=\"2%\">*</td>\n"));
             _Td.Controls.Add(new LiteralControl("  </tr>\n"));
             _Td.Controls.Add(new LiteralControl("  <tr>\n"));
@@ -150,7 +150,7 @@ namespace Dallenex.Site.Controls.Users
             _Td.Controls.Add(new LiteralControl("        </tr>\n"));
             _Td.Controls.Add(new LiteralControl("      </table>\n"));
             _Td.Controls.Add(new LiteralControl("    </td>\n"));
-            _Td.AddControles(new LiteralControl("    <td width=\"40%\">"), _New, new LiteralControl("</td>\n"));
+            _Td.AddControls(new LiteralControl("    <td width=\"40%\">"), _New, new LiteralControl("</td>\n"));
             _Td.Controls.Add(new LiteralControl("    <td width=\"10%\">*</td>\n"));
             _Td.Controls.Add(new LiteralControl("  </tr>\n"));
             _Td.Controls.Add(new LiteralControl("  <tr>\n"));
@@ -164,11 +164,11 @@ namespace Dallenex.Site.Controls.Users
             _Td.Controls.Add(new LiteralControl("        </tr>\n"));
             _Td.Controls.Add(new LiteralControl("      </table>\n"));
             _Td.Controls.Add(new LiteralControl("    </td>\n"));
-            _Td.AddControles(new LiteralControl("    <td width=\"40%\">"), _Confirm, new LiteralControl("</td>\n"));
+            _Td.AddControls(new LiteralControl("    <td width=\"40%\">"), _Confirm, new LiteralControl("</td>\n"));
             _Td.Controls.Add(new LiteralControl("    <td width=\"10%\">*</td>\n"));
             _Td.Controls.Add(new LiteralControl("  </tr>\n"));
             _Td.Controls.Add(new LiteralControl("  <tr>\n"));
-            _Td.AddControles(new LiteralControl("    <td colspan=\"3\" align=\"right\">"), _Ok, new LiteralControl("</td>\n"));
+            _Td.AddControls(new LiteralControl("    <td colspan=\"3\" align=\"right\">"), _Ok, new LiteralControl("</td>\n"));
             _Td.Controls.Add(new LiteralControl("  </tr>\n"));
             _Td.Controls.Add(new LiteralControl("  <tr>\n"));
             _Td.Controls.Add(new LiteralControl("    <td colspan=\"3\" class=\"Content\">温馨提示：<br>　　1、带*号的项目为必填项。<br>　　2、为了您的帐户安全，请定期更改密码。</td>\n"));

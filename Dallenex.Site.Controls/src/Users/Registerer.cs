@@ -109,7 +109,7 @@ namespace Dallenex.Site.Controls.Users
             _Td.Controls.Add(new LiteralControl("        </tr>\n"));
             _Td.Controls.Add(new LiteralControl("      </table>\n"));
             _Td.Controls.Add(new LiteralControl("    </td>\n"));
-            _Td.AddControles(new LiteralControl("    <td width=\"40%\">"), _Username, new LiteralControl("</td>\n"));
+            _Td.AddControls(new LiteralControl("    <td width=\"40%\">"), _Username, new LiteralControl("</td>\n"));
             _Td.Controls.Add(new LiteralControl("    <td width=\"2%\">*</td>\n"));
             _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
@@ -124,7 +124,7 @@ namespace Dallenex.Site.Controls.Users
             _Td.Controls.Add(new LiteralControl("        </tr>\n"));
             _Td.Controls.Add(new LiteralControl("      </table>\n"));
             _Td.Controls.Add(new LiteralControl("    </td>\n"));
-            _Td.AddControles(new LiteralControl("    <td>"), _Nickname, new LiteralControl("</td>\n"));
+            _Td.AddControls(new LiteralControl("    <td>"), _Nickname, new LiteralControl("</td>\n"));
             _Td.Controls.Add(new LiteralControl("    <td>&nbsp;</td>\n"));
             _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
@@ -139,7 +139,7 @@ namespace Dallenex.Site.Controls.Users
             _Td.Controls.Add(new LiteralControl("        </tr>\n"));
             _Td.Controls.Add(new LiteralControl("      </table>\n"));
             _Td.Controls.Add(new LiteralControl("    </td>\n"));
-            _Td.AddControles(new LiteralControl("    <td>"), _Password, new LiteralControl("</td>\n"));
+            _Td.AddControls(new LiteralControl("    <td>"), _Password, new LiteralControl("</td>\n"));
             _Td.Controls.Add(new LiteralControl("    <td>*</td>\n"));
             _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
@@ -154,7 +154,7 @@ namespace Dallenex.Site.Controls.Users
             _Td.Controls.Add(new LiteralControl("        </tr>\n"));
             _Td.Controls.Add(new LiteralControl("      </table>\n"));
             _Td.Controls.Add(new LiteralControl("    </td>\n"));
-            _Td.AddControles(new LiteralControl("    <td>"), _Confirm, new LiteralControl("</td>\n"));
+            _Td.AddControls(new LiteralControl("    <td>"), _Confirm, new LiteralControl("</td>\n"));
             _Td.Controls.Add(new LiteralControl("    <td>*</td>\n"));
             _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
@@ -169,17 +169,17 @@ namespace Dallenex.Site.Controls.Users
             _Td.Controls.Add(new LiteralControl("        </tr>\n"));
             _Td.Controls.Add(new LiteralControl("      </table>\n"));
             _Td.Controls.Add(new LiteralControl("    </td>\n"));
-            _Td.AddControles(new LiteralControl("    <td>"), _Email, new LiteralControl("</td>\n"));
+            _Td.AddControls(new LiteralControl("    <td>"), _Email, new LiteralControl("</td>\n"));
             _Td.Controls.Add(new LiteralControl("    <td>*</td>\n"));
             _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
             _Td.Controls.Add(new LiteralControl("  <tr>\n"));
             _Td.Controls.Add(new LiteralControl("    <td>&nbsp;</td>\n"));
-            _Td.AddControles(new LiteralControl("    <td colspan=\"2\">"), _Cookie, new LiteralControl("</td>\n"));
+            _Td.AddControls(new LiteralControl("    <td colspan=\"2\">"), _Cookie, new LiteralControl("</td>\n"));
             _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
             _Td.Controls.Add(new LiteralControl("  <tr>\n"));
-            _Td.AddControles(new LiteralControl("    <td colspan=\"3\" align=\"right\">"), _Register, new LiteralControl("</td>\n"));
+            _Td.AddControls(new LiteralControl("    <td colspan=\"3\" align=\"right\">"), _Register, new LiteralControl("</td>\n"));
             _Td.Controls.Add(new LiteralControl("  </tr>\n"));
 
             _Td.Controls.Add(new LiteralControl("  <tr>\n"));

@@ -167,11 +167,11 @@ namespace Dallenex.Site.Controls.Users
 
 				this._Td.Controls.Add(new LiteralControl("<table width=\"100%\" cellpadding=\"2\" cellspacing=\"2\">\n"));
 				this._Td.Controls.Add(new LiteralControl("  <tr>\n"));
-				this._Td.AddControles(new LiteralControl("    <td>"), this._Checkbox, new LiteralControl("</td>\n"));
+				this._Td.AddControls(new LiteralControl("    <td>"), this._Checkbox, new LiteralControl("</td>\n"));
 				this._Td.Controls.Add(new LiteralControl("    <td width=\"2%\">*</td>\n"));
 				this._Td.Controls.Add(new LiteralControl("  </tr>\n"));
 				this._Td.Controls.Add(new LiteralControl("  <tr>\n"));
-				this._Td.AddControles(new LiteralControl("    <td colspan=\"2\" align=\"right\">"), this._Ok, new LiteralControl("</td>\n"));
+				this._Td.AddControls(new LiteralControl("    <td colspan=\"2\" align=\"right\">"), this._Ok, new LiteralControl("</td>\n"));
 				this._Td.Controls.Add(new LiteralControl("  </tr>\n"));
 				this._Td.Controls.Add(new LiteralControl("  <tr>\n"));
 				this._Td.Controls.Add(new LiteralControl("    <td colspan=\"2\" class=\"Content\">温馨提示：<br>\u3000\u3000带*号的项目为必填项。</td>\n"));
