@@ -94,14 +94,14 @@ namespace Dallenex.Site.Controls.Admin
                 {
                     Info.Blogs.Article model = (Info.Blogs.Article)results[i];
                     
-                    string categroyname = HttpUtility.HtmlEncode(model.Category.Name);
+                    string categoryname = HttpUtility.HtmlEncode(model.Category.Name);
                     string articletitle = String.Format("<a href=\"/Admin/Write.aspx?Unique={0}\" class='A-Main'>{1}</a>",
                         model.Unique, HttpUtility.HtmlEncode(model.Title));
                     string state = model.Status.Name;
                     
                     content += "  <tr>\n";
                     content += "    <td valign=\"top\" width=\"8\"><img src=\"/Images/Item.gif\" width=\"4\" height=\"14\"></td>\n";
-                    content += "    <td class=\"Content\">" + categroyname + "</td>\n";
+                    content += "    <td class=\"Content\">" + categoryname + "</td>\n";
                     content += "    <td class=\"Content\">" + articletitle + "</td>\n";
                     content += "    <td class=\"Content\">" + state + "</td>\n";
                     content += "  </tr>\n";

@@ -101,7 +101,7 @@ namespace Dallenex.Site.Controls.Admin
                 // Stored values are loaded only on the first request in edit mode. On postback the
                 // posted field values are kept. _Info_Category is read only under this same
                 // condition.
-                if (_Unique != -1 && !Page.IsPostBack) _Info_Category = GetGategory();
+                if (_Unique != -1 && !Page.IsPostBack) _Info_Category = GetCategory();
 
                 // IDs are derived from this control's ID, so they stay the same across requests
                 // and posted values map back to the same fields.
@@ -194,7 +194,7 @@ namespace Dallenex.Site.Controls.Admin
             catch { throw; }
         }
 
-        private Info.Blogs.Category GetGategory()
+        private Info.Blogs.Category GetCategory()
         {
             try
             {
