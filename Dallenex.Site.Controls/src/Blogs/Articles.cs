@@ -319,7 +319,7 @@ namespace Dallenex.Site.Controls.Blogs
                 }
 
                 string brief = info.Brief;
-                if (info.Status.Unique == 23)
+                if (info.Status.Unique == (int)Dallenex.Site.Info.Status.Article.Hide)
                 {
                     brief = "(该文章已被隐藏。)";
                 }

@@ -322,7 +322,7 @@ namespace Dallenex.Site.Controls.Blogs
                 if (_Author == null) visitor = _Username.Text.Trim();
                 
                 Status status = new Status();
-                status.Unique = 51;
+                status.Unique = (int)Status.Comment.Normal;
 
                 Info.Blogs.Comment model = new Info.Blogs.Comment();
                 model.Article = article;
@@ -368,7 +368,7 @@ namespace Dallenex.Site.Controls.Blogs
                 if (_Author == null || new BLL.Blogs.Comment().GetComment(long.Parse(_Hidden.Value)).Author.Unique != _Author.Unique) return;
                 
                 Status status = new Status();
-                status.Unique = 51;
+                status.Unique = (int)Status.Comment.Normal;
                 
                 Info.Blogs.Comment model = new Info.Blogs.Comment();
                 model.Unique = long.Parse(_Hidden.Value);

@@ -235,7 +235,7 @@ namespace Dallenex.Site.Controls.Users
                 }
 
                 Dallenex.Site.Info.Status _Status = new Dallenex.Site.Info.Status();
-                _Status.Unique = 82;
+                _Status.Unique = (int)Dallenex.Site.Info.Status.User.Validation;
 
                 _User.Nickname = _Nickname.Text.Trim();
                 _User.Email = _Email.Text.Trim();

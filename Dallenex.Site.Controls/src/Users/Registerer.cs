@@ -292,7 +292,7 @@ namespace Dallenex.Site.Controls.Users
             from.Unique = 1;
             code = Guid.NewGuid().ToString();
             status = new Status();
-            status.Unique = 82;
+            status.Unique = (int)Status.User.Validation;
 
             user = new User();
             user.Username = username;
