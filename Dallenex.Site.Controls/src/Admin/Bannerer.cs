@@ -204,9 +204,7 @@ namespace Dallenex.Site.Controls.Admin
         private IList GetStatuses()
         {
             var bll = new BLL.Status();
-            var statuses = bll.GetStatuses(Info.Type.Status.Banner);
-
-            return statuses;
+            return bll.GetStatuses(Info.Type.Status.Banner);
         }
 
         /// <summary>

@@ -80,7 +80,6 @@ namespace Dallenex.Site.Controls.General
         {
             try
             {
-                BLL.General.News _BLL_News = new BLL.General.News();
                 IList _Info_Newses = GetNewses();
 
                 String Content = "<table width=\"100%\" cellspacing=\"3\" cellpadding=\"0\">\n";
