@@ -158,7 +158,7 @@ namespace Dallenex.Site.Controls.Admin
                 _Email.MaxLength = 50;
 
                 _Status.ID = String.Format("{0}_Status", ID);
-                // Only statuses of the Ally kind are offered.
+                // Only statuses of the User kind are offered.
                 IList statuses = GetStatuses();
                 _Status.Items.Clear();
                 for (int i = 0; i < statuses.Count; i++)

@@ -266,7 +266,7 @@ namespace Dallenex.Site.Controls.Users
                 return;
             }
 
-            // |保存信息。
+            // 保存信息。
             user.Password = _New.Text.Trim();
 
             // Stores the trimmed new password, the same trimmed value the script compared with the
@@ -274,7 +274,7 @@ namespace Dallenex.Site.Controls.Users
             var bll = new User();
             bll.Update(user);
 
-            // |提示信息。
+            // 提示信息。
             Javascript.Alert(Page, "更改密码成功！");
         }
 
