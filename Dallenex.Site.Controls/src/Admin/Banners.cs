@@ -147,11 +147,11 @@ namespace Dallenex.Site.Controls.Admin
 
 				if (banners.Count == 0)
 				{
-					string banner = string.Empty;
-					if (this._Type == Status.Normal) banner = "(尚未有横幅消息。)";
-					if (this._Type == Status.Expire) banner = "(尚未有过期消息。)";
+					string message = string.Empty;
+					if (this._Type == Status.Normal) message = "(尚未有横幅消息。)";
+					if (this._Type == Status.Expire) message = "(尚未有过期消息。)";
 					content += "  <tr>\n";
-					content += "    <td valign=\"bottom\" class=\"Content\">" + banner + "</td>\n";
+					content += "    <td valign=\"bottom\" class=\"Content\">" + message + "</td>\n";
 					content += "  </tr>\n";
 				}
 

@@ -99,12 +99,12 @@ namespace Dallenex.Site.Controls.Admin
             for (var i = 0; i < categories.Count; i++)
             {
                 var category = (Category) categories[i];
-                var days = DateTime.Now - category.Create;
+                var span = DateTime.Now - category.Create;
                 var line = string.Format("<a href=\"/Admin/Category.aspx?Unique={0}\" class='A-Main'>{1}</a>",
                                          category.Unique.ToString(), HttpUtility.HtmlEncode(category.Name));
                 // Marked new when created less than 48 hours ago. For example, 47 hours old shows
                 // the icon and 49 hours old does not.
-                if (days.TotalHours < 48) line += "&nbsp;<img src=\"/Images/New.gif\" width=\"21\" height=\"9\" />";
+                if (span.TotalHours < 48) line += "&nbsp;<img src=\"/Images/New.gif\" width=\"21\" height=\"9\" />";
 
                 content += "  <tr>\n";
                 content += "    <td valign=\"top\" width=\"8\"><img src=\"/Images/Arrow.gif\" width=\"4\" height=\"14\"></td>\n";

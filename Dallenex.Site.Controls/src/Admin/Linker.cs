@@ -244,8 +244,8 @@ namespace Dallenex.Site.Controls.Admin
                 link.Create = DateTime.Now;
                 link.Modify = DateTime.Now;
 
-                BLL.Link BLL = new BLL.Link();
-                BLL.Insert(link);
+                BLL.Link bll = new BLL.Link();
+                bll.Insert(link);
 
                 Common.Javascript.Alert(Page, "添加友情链接成功！");
             }
@@ -269,8 +269,8 @@ namespace Dallenex.Site.Controls.Admin
                 link.Status = status;
                 link.Modify = DateTime.Now;
 
-                BLL.Link BLL = new BLL.Link();
-                BLL.Update(link);
+                BLL.Link bll = new BLL.Link();
+                bll.Update(link);
 
                 Common.Javascript.Alert(Page, "修改友情链接成功！");
             }

@@ -248,8 +248,8 @@ namespace Dallenex.Site.Controls.Admin
                 news.Create = DateTime.Now;
                 news.Modify = DateTime.Now;
 
-                BLL.News BLL = new BLL.News();
-                BLL.Insert(news);
+                BLL.News bll = new BLL.News();
+                bll.Insert(news);
 
                 Common.Javascript.Alert(Page, "添加最新新闻成功！");
             }
@@ -273,8 +273,8 @@ namespace Dallenex.Site.Controls.Admin
                 news.Status = status;
                 news.Modify = DateTime.Now;
 
-                BLL.News BLL = new BLL.News();
-                BLL.Update(news);
+                BLL.News bll = new BLL.News();
+                bll.Update(news);
 
                 Common.Javascript.Alert(Page, "修改最新新闻成功！");
             }

@@ -101,14 +101,14 @@ namespace Dallenex.Site.Controls.Admin
 
                 if (newses.Count == 0)
                 {
-                    string v = string.Empty;
+                    string message = string.Empty;
                     if (_Type == Status.Normal)
-                        v = "(尚未有最新新闻。)";
+                        message = "(尚未有最新新闻。)";
                     if (_Type == Status.Expire)
-                        v = "(尚未有过期新闻。)";
+                        message = "(尚未有过期新闻。)";
 
                     content += "  <tr>\n";
-                    content += "    <td class=\"Content\">" + v + "</td>\n";
+                    content += "    <td class=\"Content\">" + message + "</td>\n";
                     content += "  </tr>\n";
                 }
 

@@ -208,10 +208,10 @@ namespace Dallenex.Site.Controls.Blogs
                     {
                         string click = "删除";
                         if (((Dallenex.Site.Info.Users.User)this.Page.Session["User"]).Admin) click = "自杀";
-                        string publish = Dallenex.Site.Info.Status.Comment.Delete.ToString() + ":" + comment.Unique.ToString();
+                        string remove = Dallenex.Site.Info.Status.Comment.Delete.ToString() + ":" + comment.Unique.ToString();
 
                         states += string.Format("[<a href=\"#Commenter\" onclick=\"{0}('{1}', '{2}', '{3}');\" class=\"A-Main\">修改</a>]&nbsp;", this._Function, comment.Unique.ToString(), this.ClientID + this.ClientIDSeparator + this._Title + this.ClientIDSeparator + comment.Unique.ToString(), this.ClientID + this.ClientIDSeparator + this._Content + this.ClientIDSeparator + comment.Unique.ToString());
-                        states += string.Format("[<a href=\"#\" onclick=\"" + this.Page.ClientScript.GetPostBackEventReference(this,publish)+ "\" class=\"A-Main\">{0}</a>]&nbsp;", click);
+                        states += string.Format("[<a href=\"#\" onclick=\"" + this.Page.ClientScript.GetPostBackEventReference(this,remove)+ "\" class=\"A-Main\">{0}</a>]&nbsp;", click);
                     }
 
 					if (this.Page.Session["User"] != null && ((Dallenex.Site.Info.Users.User)this.Page.Session["User"]).Admin)

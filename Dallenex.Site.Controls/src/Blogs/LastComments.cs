@@ -49,18 +49,18 @@ namespace Dallenex.Site.Controls.Blogs
 
                     Info.Comment comment = (Info.Comment)comments[i];
 
-                    string c = comment.Content;
-                    if (c.Length > 50)
-                        c = "　　评论正文太长，请点击标题查看完整的评论。";
+                    string detail = comment.Content;
+                    if (detail.Length > 50)
+                        detail = "　　评论正文太长，请点击标题查看完整的评论。";
                     else
-                        c = HttpUtility.HtmlEncode(c);
+                        detail = HttpUtility.HtmlEncode(detail);
 
-                    string a = string.Empty;
+                    string author = string.Empty;
                     if (comment.Author.Unique != -1)
-                        a = string.Format("[作者：<a href=\"/Users/View.aspx?Unique={0}\" class=\"A-Main\">{1}</a>]",
+                        author = string.Format("[作者：<a href=\"/Users/View.aspx?Unique={0}\" class=\"A-Main\">{1}</a>]",
                             comment.Author.Unique.ToString(), HttpUtility.HtmlEncode(comment.Author.Username));
                     if (comment.Author.Unique == -1)
-                        a = string.Format("[作者：{0}]", HttpUtility.HtmlEncode(comment.Visitor));
+                        author = string.Format("[作者：{0}]", HttpUtility.HtmlEncode(comment.Visitor));
 
                     content += "  <tr>\n";
                     content += "    <td valign=\"top\" width=\"8\"><img src=\"/Images/Arrow.gif\" width=\"4\" height=\"14\"></td>\n";
@@ -69,10 +69,10 @@ namespace Dallenex.Site.Controls.Blogs
                     content += "</table>\n";
                     content += "<table width=\"100%\" cellspacing=\"3\" cellpadding=\"0\">\n";
                     content += "  <tr>\n";
-                    content += "    <td class=\"Content\">" + c + "</td>\n";
+                    content += "    <td class=\"Content\">" + detail + "</td>\n";
                     content += "  </tr>\n";
                     content += "  <tr>\n";
-                    content += "    <td class=\"Stat\">" + a + "</td>\n";
+                    content += "    <td class=\"Stat\">" + author + "</td>\n";
                     content += "  </tr>\n";
                     content += "</table>\n";
                 }

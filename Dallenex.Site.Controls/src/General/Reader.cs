@@ -19,9 +19,9 @@ namespace Dallenex.Site.Controls.General
         {
             try
             {
-                string _Type = Dallenex.Site.Common.Function.GetString(this.Page, "Type", true);
-                if (_Type.ToUpper() == "Banner".ToUpper()) this._Type = Type.Banner;
-                if (_Type.ToUpper() == "News".ToUpper()) this._Type = Type.News;
+                string type = Dallenex.Site.Common.Function.GetString(this.Page, "Type", true);
+                if (type.ToUpper() == "Banner".ToUpper()) this._Type = Type.Banner;
+                if (type.ToUpper() == "News".ToUpper()) this._Type = Type.News;
                 _Unique = Dallenex.Site.Common.Function.GetNumber(this.Page, "Unique", true);
 
                 string _Content = GetContent();

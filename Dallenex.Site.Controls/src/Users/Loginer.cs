@@ -108,23 +108,23 @@ namespace Dallenex.Site.Controls.Users
                 {
                     if (HttpContext.Current.Request.Cookies["Username"] != null && HttpContext.Current.Request.Cookies["Password"] != null)
                     {
-                        HttpCookie _Cookie;
+                        HttpCookie cookie;
 
-                        _Cookie = HttpContext.Current.Request.Cookies["Username"];
-                        string _Username = _Cookie.Value;
+                        cookie = HttpContext.Current.Request.Cookies["Username"];
+                        string username = cookie.Value;
 
-                        _Cookie = HttpContext.Current.Request.Cookies["Password"];
-                        string _Password = _Cookie.Value;
+                        cookie = HttpContext.Current.Request.Cookies["Password"];
+                        string password = cookie.Value;
 
-                        Dallenex.Site.BLL.Users.User _User = new Dallenex.Site.BLL.Users.User();
-                        Dallenex.Site.Info.Users.User _Used = _User.GetUser(_Username, _Password);
+                        Dallenex.Site.BLL.Users.User _BLL_User = new Dallenex.Site.BLL.Users.User();
+                        Dallenex.Site.Info.Users.User _Info_User = _BLL_User.GetUser(username, password);
 
-                        if (_Used.Username != null)
+                        if (_Info_User.Username != null)
                         {
-                            Page.Session["User"] = _Used;
-                            _Used.Last = DateTime.Now;
+                            Page.Session["User"] = _Info_User;
+                            _Info_User.Last = DateTime.Now;
 
-                            _User.Login(_Used);
+                            _BLL_User.Login(_Info_User);
                         }
                     }
                 }
@@ -288,24 +288,24 @@ namespace Dallenex.Site.Controls.Users
                     string _Name = _Username.Text.Trim();
                     string _Pwd = _Password.Text.Trim();
 
-                    Dallenex.Site.BLL.Users.User _User = new Dallenex.Site.BLL.Users.User();
-                    Dallenex.Site.Info.Users.User _Used = _User.GetUser(_Name, _Pwd);
+                    Dallenex.Site.BLL.Users.User _BLL_User = new Dallenex.Site.BLL.Users.User();
+                    Dallenex.Site.Info.Users.User _Info_User = _BLL_User.GetUser(_Name, _Pwd);
 
-                    if (_Used.Username != null)
+                    if (_Info_User.Username != null)
                     {
                         if (_Cookie.Checked)
                         {
-                            HttpCookie _Cookie;
+                            HttpCookie cookie;
 
-                            _Cookie = new HttpCookie("Username");
-                            _Cookie.Value = _Name;
-                            _Cookie.Expires = DateTime.Now.AddMonths(100);
-                            HttpContext.Current.Response.Cookies.Add(_Cookie);
+                            cookie = new HttpCookie("Username");
+                            cookie.Value = _Name;
+                            cookie.Expires = DateTime.Now.AddMonths(100);
+                            HttpContext.Current.Response.Cookies.Add(cookie);
 
-                            _Cookie = new HttpCookie("Password");
-                            _Cookie.Value = _Pwd;
-                            _Cookie.Expires = DateTime.Now.AddMonths(100);
-                            HttpContext.Current.Response.Cookies.Add(_Cookie);
+                            cookie = new HttpCookie("Password");
+                            cookie.Value = _Pwd;
+                            cookie.Expires = DateTime.Now.AddMonths(100);
+                            HttpContext.Current.Response.Cookies.Add(cookie);
                         }
                     }
                     else
@@ -314,12 +314,12 @@ namespace Dallenex.Site.Controls.Users
                         return;
                     }
 
-                    _Used.Last = DateTime.Now;
-                    _User.Login(_Used);
+                    _Info_User.Last = DateTime.Now;
+                    _BLL_User.Login(_Info_User);
 
-                    _Used.Times++;
+                    _Info_User.Times++;
 
-                    Page.Session["User"] = _Used;
+                    Page.Session["User"] = _Info_User;
                 }
                 else
                 {

@@ -268,7 +268,7 @@ namespace Dallenex.Site.Controls.Users
             string code;
             Status status;
             User user;
-            BLL.Users.User userDAL;
+            BLL.Users.User userBLL;
 
             if (IsUserExisted(_Username.Text.Trim()) == true)
             {
@@ -307,8 +307,8 @@ namespace Dallenex.Site.Controls.Users
             user.Times = 0;
             user.Last = DateTime.Now;
 
-            userDAL = new BLL.Users.User();
-            userDAL.Insert(user);
+            userBLL = new BLL.Users.User();
+            userBLL.Insert(user);
 
             if (_Cookie.Checked == true)
             {

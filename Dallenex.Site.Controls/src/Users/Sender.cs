@@ -200,7 +200,7 @@ namespace Dallenex.Site.Controls.Users
 			{
 				// 复选框检查脚本
 
-				string login = @"
+				string script = @"
                     function CheckNull(checkbox)
                     {
                         if (document.all(checkbox).checked == false)
@@ -212,7 +212,7 @@ namespace Dallenex.Site.Controls.Users
                         return true;
                     }";
 
-				Javascript.Register(this.Page, "Script", login);
+				Javascript.Register(this.Page, "Script", script);
 			}
 			catch (Exception)
 			{
