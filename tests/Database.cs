@@ -32,7 +32,7 @@ namespace Dallenex.Site.Tests
             start.RedirectStandardInput = true;
             using (Process sqlite = Process.Start(start))
             {
-                sqlite.StandardInput.Write(File.ReadAllText(Path.Combine(Root, "003_DallenexSite", "databases", "Dallenex.sql")));
+                sqlite.StandardInput.Write(File.ReadAllText(Path.Combine(Root, "Dallenex.Site", "databases", "Dallenex.sql")));
                 sqlite.StandardInput.Close();
                 sqlite.WaitForExit();
                 Assert.Equal(0, sqlite.ExitCode);
@@ -42,7 +42,7 @@ namespace Dallenex.Site.Tests
         private static string FindRoot()
         {
             string folder = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(folder, "003_DallenexSite")))
+            while (!Directory.Exists(Path.Combine(folder, "Dallenex.Site")))
                 folder = Path.GetDirectoryName(folder.TrimEnd('/'));
             return folder;
         }

@@ -24,7 +24,7 @@ namespace Dallenex.Site.Tests
 
         public Site()
         {
-            Copy(Path.Combine(Database.Root, "003_DallenexSite", "src"), Path.Combine(Folder, "src"));
+            Copy(Path.Combine(Database.Root, "Dallenex.Site", "src"), Path.Combine(Folder, "src"));
             Database.Make(Folder, "Dallenex.db");
             int smtp = FreePort();
             string config = Path.Combine(Folder, "src", "web.config");
