@@ -49,9 +49,9 @@ namespace Dallenex.Site
             try
             {
                 Application.Lock();
-                Dallenex.Site.BLL.Parameter count = new Dallenex.Site.BLL.Parameter();
+                Dallenex.Site.BLL.Parameter parameter = new Dallenex.Site.BLL.Parameter();
 
-                count.Visit();
+                parameter.Visit();
 
                 Application.UnLock();
             }

@@ -47,39 +47,39 @@ namespace Dallenex.Site
         {
             try
             {
-                string controler = this.Request.Url.Segments[this.Request.Url.Segments.Length - 2].Replace("/", string.Empty).ToLower();
+                string controller = this.Request.Url.Segments[this.Request.Url.Segments.Length - 2].Replace("/", string.Empty).ToLower();
                 string action = this.Request.Url.Segments[this.Request.Url.Segments.Length - 1].ToLower();
                 
                 bool administrator = false;
-                if ( controler == "admin" )  administrator = true;
-                if ( controler == "users" )  administrator = true;
+                if ( controller == "admin" )  administrator = true;
+                if ( controller == "users" )  administrator = true;
 
                 bool service = false;
-                if ( controler == "general" && action == "civilized.aspx" ) service = true;
-                if ( controler == "general" && action == "agreement.aspx" ) service = true;
-                if ( controler == "general" && action == "secrecy.aspx" )   service = true;
-                if ( controler == "general" && action == "copyright.aspx" ) service = true;
-                if ( controler == "general" && action == "duty.aspx" )      service = true;
+                if ( controller == "general" && action == "civilized.aspx" ) service = true;
+                if ( controller == "general" && action == "agreement.aspx" ) service = true;
+                if ( controller == "general" && action == "secrecy.aspx" )   service = true;
+                if ( controller == "general" && action == "copyright.aspx" ) service = true;
+                if ( controller == "general" && action == "duty.aspx" )      service = true;
 
                 if ( administrator ) this.Users.InnerHtml = "<span class=\"Mark\">" + this.Users.InnerHtml + "</span>";
 
-                if ( controler == string.Empty && action == "default.aspx" ) this.Default.InnerHtml = "<span class=\"Mark\">" + this.Default.InnerHtml + "</span>";
+                if ( controller == string.Empty && action == "default.aspx" ) this.Default.InnerHtml = "<span class=\"Mark\">" + this.Default.InnerHtml + "</span>";
 
-                if ( controler == "allies" ) this.Allies.InnerHtml = "<span class=\"Mark\">" + this.Allies.InnerHtml + "</span>";
+                if ( controller == "allies" ) this.Allies.InnerHtml = "<span class=\"Mark\">" + this.Allies.InnerHtml + "</span>";
 
-                if ( controler == "blogs" )  this.Blogs.InnerHtml = "<span class=\"Mark\">" + this.Blogs.InnerHtml + "</span>";
+                if ( controller == "blogs" )  this.Blogs.InnerHtml = "<span class=\"Mark\">" + this.Blogs.InnerHtml + "</span>";
 
-                if ( controler == "general" && action == "map.aspx" )     Map.InnerHtml     = "<span class=\"Mark\">" + Map.InnerHtml     + "</span>";
+                if ( controller == "general" && action == "map.aspx" )     Map.InnerHtml     = "<span class=\"Mark\">" + Map.InnerHtml     + "</span>";
 
                 if ( service )  Service.InnerHtml = "<span class=\"Mark\">" + Service.InnerHtml + "</span>";
 
-                if ( controler == "general" && action == "about.aspx" )   About.InnerHtml   = "<span class=\"Mark\">" + About.InnerHtml   + "</span>";
+                if ( controller == "general" && action == "about.aspx" )   About.InnerHtml   = "<span class=\"Mark\">" + About.InnerHtml   + "</span>";
 
-                if ( controler == "general" && action == "contact.aspx" ) Contact.InnerHtml = "<span class=\"Mark\">" + Contact.InnerHtml + "</span>";
+                if ( controller == "general" && action == "contact.aspx" ) Contact.InnerHtml = "<span class=\"Mark\">" + Contact.InnerHtml + "</span>";
 
-                if ( controler == "general" && action == "ally.aspx" )    Ally.InnerHtml    = "<span class=\"Mark\">" + Ally.InnerHtml    + "</span>";
+                if ( controller == "general" && action == "ally.aspx" )    Ally.InnerHtml    = "<span class=\"Mark\">" + Ally.InnerHtml    + "</span>";
 
-                if ( controler == "general" && action == "link.aspx" )    Link.InnerHtml    = "<span class=\"Mark\">" + Link.InnerHtml    + "</span>";
+                if ( controller == "general" && action == "link.aspx" )    Link.InnerHtml    = "<span class=\"Mark\">" + Link.InnerHtml    + "</span>";
             }
             catch
             {
