@@ -146,11 +146,11 @@ namespace Dallenex.Site.Common
                     // = 'S'. A length of zero or less returns an empty string.
                     if (num % 2 == 0)
                     {
-                        ch = (char)(0x30 + (ushort)((num / 2) % 10));
+                        ch = (char)('0' + (num / 2) % 10);
                     }
                     else
                     {
-                        ch = (char)(0x41 + (ushort)((num / 2) % 0x1a));
+                        ch = (char)('A' + (num / 2) % 26);
                     }
                     code += ch.ToString();
                 }
