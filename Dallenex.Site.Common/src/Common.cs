@@ -171,7 +171,7 @@ namespace Dallenex.Site.Common
         public static bool SendMail(string to, string subject, string content)
         {
             // Created outside the try so the finally block can close it on every path.
-            jmail.MessageClass jmail = new jmail.MessageClass();
+            jmail.MessageClass message = new jmail.MessageClass();
             try
             {
                 // GetValue throws InvalidOperationException when a key is absent from appSettings,
@@ -185,19 +185,19 @@ namespace Dallenex.Site.Common
 
                 // With Silent set, send failures come back as a false return instead of an
                 // exception.
-                jmail.Silent = true;
-                jmail.Logging = true;
+                message.Silent = true;
+                message.Logging = true;
                 // Subject and body go out as HTML in GB2312.
-                jmail.ContentType = "text/html";
-                jmail.Charset = "GB2312";
-                jmail.From = from;
-                jmail.MailServerUserName = username;
-                jmail.MailServerPassWord = password;
-                jmail.FromName = name;
-                jmail.AddRecipient(to, "", "");
-                jmail.Subject = subject;
-                jmail.Body = content;
-                return jmail.Send(host, false);
+                message.ContentType = "text/html";
+                message.Charset = "GB2312";
+                message.From = from;
+                message.MailServerUserName = username;
+                message.MailServerPassWord = password;
+                message.FromName = name;
+                message.AddRecipient(to, "", "");
+                message.Subject = subject;
+                message.Body = content;
+                return message.Send(host, false);
             }
             catch
             {
@@ -205,7 +205,7 @@ namespace Dallenex.Site.Common
             }
             finally
             {
-                jmail.Close();
+                message.Close();
             }
         }
         /// <summary>
