@@ -148,7 +148,7 @@ namespace Dallenex.Site.BLL.Blogs
 				data.BeginTransaction();
 
 				DAL.Blogs.Comment dal = new DAL.Blogs.Comment( data );
-				// Returns the comments of the given article, with their replies, not a count.
+				// Returns the comments of the given article, not a count.
 				IList list = dal.GetComments( article );
 
 				data.CommitTransaction();
