@@ -216,11 +216,11 @@ namespace Dallenex.Site.BLL.Users
 				
 				DAL.Users.User dal = new DAL.Users.User( data );
 				// Looks up by user name alone.
-				bool node = dal.IsUserExisted( username );
+				bool existed = dal.IsUserExisted( username );
 
 				data.CommitTransaction();
 
-				return node;
+				return existed;
 			}
 			catch
 			{
@@ -249,11 +249,11 @@ namespace Dallenex.Site.BLL.Users
 				
 				DAL.Users.User dal = new DAL.Users.User( data );
 				// Passes the whole record. The other overload takes a user name only.
-				bool node = dal.IsUserExisted( info );
+				bool existed = dal.IsUserExisted( info );
 
 				data.CommitTransaction();
 
-				return node;
+				return existed;
 			}
 			catch
 			{
@@ -281,11 +281,11 @@ namespace Dallenex.Site.BLL.Users
 				data.BeginTransaction();
 				
 				DAL.Users.User dal = new DAL.Users.User( data );
-				bool node = dal.IsEmailExisted( email );
+				bool existed = dal.IsEmailExisted( email );
 
 				data.CommitTransaction();
 
-				return node;
+				return existed;
 			}
 			catch
 			{
@@ -313,11 +313,11 @@ namespace Dallenex.Site.BLL.Users
 				data.BeginTransaction();
 				
 				DAL.Users.User dal = new DAL.Users.User( data );
-				bool node = dal.IsEmailExisted( info );
+				bool existed = dal.IsEmailExisted( info );
 
 				data.CommitTransaction();
 
-				return node;
+				return existed;
 			}
 			catch
 			{
