@@ -228,13 +228,10 @@ namespace Dallenex.Site.BLL.Blogs
 				
 				DAL.Blogs.Article dal = new DAL.Blogs.Article( data );
 				IList list = dal.GetArticles( length, number );
-				long dateCount;
 				long reads, comments;
 				// Only the article count is passed on; the reads and comments totals are
 				// discarded.
-				dal.GetStat( out dateCount, out reads, out comments );
-
-				count = dateCount;
+				dal.GetStat( out count, out reads, out comments );
 
 				data.CommitTransaction();
 
@@ -275,10 +272,8 @@ namespace Dallenex.Site.BLL.Blogs
 				// This overload also returns the dates that have articles, read on the same
 				// connection and transaction as the page.
 				IList list = dal.GetArticles( length, number );
-				long dateCount;
 				long reads, comments;
-				dal.GetStat( out dateCount, out reads, out comments );
-				count = dateCount;
+				dal.GetStat( out count, out reads, out comments );
 
 				// Dates are asked for with the same length and number as the page.
 				dates = dal.GetDates( length, number );
@@ -323,11 +318,8 @@ namespace Dallenex.Site.BLL.Blogs
 				// The category is passed to the list, the count and the dates alike. Keep all
 				// three filtered the same way, or count will not match the list.
 				IList list = dal.GetArticles( category, length, number );
-				long dateCount;
 				long reads, comments;
-				dal.GetStat( category, out dateCount, out reads, out comments );
-
-				count = dateCount;
+				dal.GetStat( category, out count, out reads, out comments );
 
 				dates = dal.GetDates( category, length, number );
 
@@ -368,12 +360,10 @@ namespace Dallenex.Site.BLL.Blogs
 				data.BeginTransaction();
 				
 				DAL.Blogs.Article dal = new DAL.Blogs.Article( data );
-				// The date selects a month. The list, count and dates are all filtered by it.
+				// The date selects a day. The list, count and dates are all filtered by it.
 				IList list = dal.GetArticles( date, length, number );
-				long dateCount;
 				long reads, comments;
-				dal.GetStat( date, out dateCount, out reads, out comments );
-				count = dateCount;
+				dal.GetStat( date, out count, out reads, out comments );
 
 				dates = dal.GetDates( date, length, number );
 
@@ -490,7 +480,7 @@ namespace Dallenex.Site.BLL.Blogs
 		}
 
 		/// <summary>
-		/// Same totals, limited to the month of the given date.
+		/// Same totals, limited to the day of the given date.
 		/// </summary>
 		public void GetStat( DateTime date, out long articles, out long reads, out long comments )
 		{
@@ -536,11 +526,11 @@ namespace Dallenex.Site.BLL.Blogs
 
 				DAL.Blogs.Article dal = new DAL.Blogs.Article( data );
 				// Returns one article's read count, not the article itself.
-				long info = dal.GetReads( unique );
+				long reads = dal.GetReads( unique );
 
 				data.CommitTransaction();
 
-				return info;
+				return reads;
 			}
 			catch
 			{
@@ -572,11 +562,11 @@ namespace Dallenex.Site.BLL.Blogs
 				DAL.Blogs.Article dal = new DAL.Blogs.Article( data );
 				// Returns one article's comment count as a number. Comment.GetComments with an
 				// article number returns the comment list instead.
-				long info = dal.GetComments( unique );
+				long comments = dal.GetComments( unique );
 
 				data.CommitTransaction();
 
-				return info;
+				return comments;
 			}
 			catch
 			{
