@@ -217,7 +217,7 @@ namespace Dallenex.Site.DAL.Blogs
 				// The order is set before paging so each page holds the next block of newest
 				// articles.
 				szSql += " order by [Article].[Create] desc";
-				szSql = string.Format(szSql, 21.ToString(), 23.ToString(), 81.ToString(), 82.ToString(), 84.ToString());
+				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString());
 				// Paging wraps the finished, formatted query, so the format arguments must be
 				// filled in first.
 				szSql = Convert.ToPager(szSql, length, number);
@@ -285,7 +285,7 @@ namespace Dallenex.Site.DAL.Blogs
 				// gives an empty list.
 				szSql += " and [Article].[Category] = {5}";
 				szSql += " order by [Article].[Create] desc";
-				szSql = string.Format(szSql, 21.ToString(), 23.ToString(), 81.ToString(), 82.ToString(), 84.ToString(), category.ToString());
+				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), category.ToString());
 				szSql = Convert.ToPager(szSql, length, number);
 				OleDbDataReader drData = _Data.GetReader(szSql);
 				while (drData.Read())
@@ -354,7 +354,7 @@ namespace Dallenex.Site.DAL.Blogs
 				szSql += " and [Article].[Create] >= #{5}#";
 				szSql += " and [Article].[Create] <= #{6}#";
 				szSql += " order by [Article].[Create] desc";
-				szSql = string.Format(szSql, 21.ToString(), 23.ToString(), 81.ToString(), 82.ToString(), 84.ToString(), szBegin, szEnd);
+				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), szBegin, szEnd);
 				szSql = Convert.ToPager(szSql, length, number);
 				OleDbDataReader drData = _Data.GetReader(szSql);
 				while (drData.Read())
@@ -415,7 +415,7 @@ namespace Dallenex.Site.DAL.Blogs
 				szSql += " where ([Article].[Status] = {0} or [Article].[Status] = {1})";
 				szSql += " and ([User].[Status] = {2} or [User].[Status] = {3} or [User].[Status] = {4})";
 				szSql += " order by [Article].[Create] desc";
-				szSql = string.Format(szSql, 21.ToString(), 23.ToString(), 81.ToString(), 82.ToString(), 84.ToString());
+				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString());
 				szSql = Convert.ToPager(szSql, length, number);
 				// Paging is applied to articles before they are folded into days, so a page of N
 				// articles yields at most N dates and fewer when posts share a day.
@@ -458,7 +458,7 @@ namespace Dallenex.Site.DAL.Blogs
 				szSql += " and ([User].[Status] = {2} or [User].[Status] = {3} or [User].[Status] = {4})";
 				szSql += " and [Article].[Category] = {5}";
 				szSql += " order by [Article].[Create] desc";
-				szSql = string.Format(szSql, 21.ToString(), 23.ToString(), 81.ToString(), 82.ToString(), 84.ToString(), category.ToString());
+				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), category.ToString());
 				szSql = Convert.ToPager(szSql, length, number);
 				// Same as the unfiltered overload: the page counts articles in this category, not
 				// distinct days.
@@ -504,7 +504,7 @@ namespace Dallenex.Site.DAL.Blogs
 				szSql += " and [Article].[Create] >= #{5}#";
 				szSql += " and [Article].[Create] <= #{6}#";
 				szSql += " order by [Article].[Create] desc";
-				szSql = string.Format(szSql, 21.ToString(), 23.ToString(), 81.ToString(), 82.ToString(), 84.ToString(), szBegin, szEnd);
+				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), szBegin, szEnd);
 				szSql = Convert.ToPager(szSql, length, number);
 				// With the range limited to one day this yields at most one date string.
 				szSql = ToDates(szSql);
@@ -555,7 +555,7 @@ namespace Dallenex.Site.DAL.Blogs
 				szSql += " and ([User].[Status] = {2} or [User].[Status] = {3} or [User].[Status] = {4})";
 				szSql += " and [Article].[Create] >= #{5}#";
 				szSql += " and [Article].[Create] <= #{6}#";
-				szSql = string.Format(szSql, 21.ToString(), 23.ToString(), 81.ToString(), 82.ToString(), 84.ToString(), szBegin, szEnd);
+				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), szBegin, szEnd);
 				// This overload has no paging and no order by of its own; ToDates supplies the
 				// descending day order.
 				szSql = ToDates(szSql);
@@ -623,7 +623,7 @@ namespace Dallenex.Site.DAL.Blogs
 				szSql += " inner join [Status] on [Article].[Status] = [Status].[Unique])";
 				szSql += " where ([Article].[Status] = {0} or [Article].[Status] = {1})";
 				szSql += " and ([User].[Status] = {2} or [User].[Status] = {3} or [User].[Status] = {4})";
-				szSql = string.Format(szSql, 21.ToString(), 23.ToString(), 81.ToString(), 82.ToString(), 84.ToString());
+				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString());
 				OleDbDataReader drData = _Data.GetReader(szSql);
 				drData.Read();
 				// count(*) is checked first because sum over no rows gives null, and long.Parse of
@@ -663,7 +663,7 @@ namespace Dallenex.Site.DAL.Blogs
 				szSql += " where ([Article].[Status] = {0} or [Article].[Status] = {1})";
 				szSql += " and ([User].[Status] = {2} or [User].[Status] = {3} or [User].[Status] = {4})";
 				szSql += " and [Article].[Category] = {5}";
-				szSql = string.Format(szSql, 21.ToString(), 23.ToString(), 81.ToString(), 82.ToString(), 84.ToString(), category.ToString());
+				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), category.ToString());
 				OleDbDataReader drData = _Data.GetReader(szSql);
 				drData.Read();
 				// Same zero-count guard as the unfiltered overload, so an empty category reports
@@ -706,7 +706,7 @@ namespace Dallenex.Site.DAL.Blogs
 				// 00:00:00 to 23:59:59, the same bounds GetArticles and GetDates use for one day.
 				szSql += " and [Article].[Create] >= #{5} 00:00:00#";
 				szSql += " and [Article].[Create] <= #{6} 23:59:59#";
-				szSql = string.Format(szSql, 21.ToString(), 23.ToString(), 81.ToString(), 82.ToString(), 84.ToString(), date.ToString("yyyy-MM-dd"), date.ToString("yyyy-MM-dd"));
+				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), date.ToString("yyyy-MM-dd"), date.ToString("yyyy-MM-dd"));
 				OleDbDataReader drData = _Data.GetReader(szSql);
 				drData.Read();
 				if (long.Parse(drData.GetValue(0).ToString()) == 0) return;
@@ -739,7 +739,7 @@ namespace Dallenex.Site.DAL.Blogs
 				szSql += " where ([Article].[Status] = {0} or [Article].[Status] = {1})";
 				szSql += " and ([User].[Status] = {2} or [User].[Status] = {3} or [User].[Status] = {4})";
 				szSql += " and [Article].[Unique] = {5}";
-				szSql = string.Format(szSql, 21.ToString(), 23.ToString(), 81.ToString(), 82.ToString(), 84.ToString(), unique.ToString());
+				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), unique.ToString());
 				object szData = _Data.ExecuteScalar(szSql);
 				// ExecuteScalar gives null when no row matches, which includes an article that
 				// exists but fails the status filters; both report -1.
@@ -767,7 +767,7 @@ namespace Dallenex.Site.DAL.Blogs
 				szSql += " where ([Article].[Status] = {0} or [Article].[Status] = {1})";
 				szSql += " and ([User].[Status] = {2} or [User].[Status] = {3} or [User].[Status] = {4})";
 				szSql += " and [Article].[Unique] = {5}";
-				szSql = string.Format(szSql, 21.ToString(), 23.ToString(), 81.ToString(), 82.ToString(), 84.ToString(), unique.ToString());
+				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), unique.ToString());
 				object szData = _Data.ExecuteScalar(szSql);
 				// As in GetReads, -1 means the article was not found or is filtered out by status.
 				if (szData == null) return -1;
@@ -799,7 +799,7 @@ namespace Dallenex.Site.DAL.Blogs
 				// In Jet SQL, top 5 also returns rows that tie with the fifth, so the list can be
 				// longer than five.
 				szSql += " order by [Article].[Reads] desc";
-				szSql = string.Format(szSql, 21.ToString(), 23.ToString(), 81.ToString(), 82.ToString(), 84.ToString());
+				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString());
 				OleDbDataReader drData = _Data.GetReader(szSql);
 				while (drData.Read())
 				{
@@ -841,7 +841,7 @@ namespace Dallenex.Site.DAL.Blogs
 				szSql += " and [Article].[Comments] > 0";
 				// Ties at fifth place are also returned, as in GetTopReads.
 				szSql += " order by [Article].[Comments] desc";
-				szSql = string.Format(szSql, 21.ToString(), 23.ToString(), 81.ToString(), 82.ToString(), 84.ToString());
+				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString());
 				OleDbDataReader drData = _Data.GetReader(szSql);
 				while (drData.Read())
 				{

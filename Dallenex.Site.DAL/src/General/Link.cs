@@ -147,7 +147,7 @@ namespace Dallenex.Site.DAL.General
                 sql += " where [Link].[Status] = {0}";
                 sql += " and ([User].[Status] = {1} or [User].[Status] = {2} or [User].[Status] = {3})";
                 sql += " order by [Link].[Create] desc";
-                sql = String.Format(sql, 61.ToString(), 81.ToString(), 82.ToString(), 84.ToString());
+                sql = String.Format(sql, ((int)Dallenex.Site.Info.Status.Link.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString());
                 sql = Convert.ToPager(sql, length, number);
                 System.Data.OleDb.OleDbDataReader reader = _Data.GetReader(sql);
                 while (reader.Read())
@@ -183,7 +183,7 @@ namespace Dallenex.Site.DAL.General
                 sql += " where [Link].[Status] = {0}";
                 sql += " and ([User].[Status] = {1} or [User].[Status] = {2} or [User].[Status] = {3})";
                 sql += " order by [Link].[Create] desc";
-                sql = String.Format(sql, 61.ToString(), 81.ToString(), 82.ToString(), 84.ToString());
+                sql = String.Format(sql, ((int)Dallenex.Site.Info.Status.Link.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString());
                 System.Data.OleDb.OleDbDataReader reader = _Data.GetReader(sql);
                 while (reader.Read())
                 {
@@ -220,7 +220,7 @@ namespace Dallenex.Site.DAL.General
                 sql += " where [Link].[Status] = {0}";
                 sql += " and ([User].[Status] = {1} or [User].[Status] = {2} or [User].[Status] = {3})";
                 sql += " order by [Link].[Create] desc";
-                sql = String.Format(sql, 62.ToString(), 81.ToString(), 82.ToString(), 84.ToString());
+                sql = String.Format(sql, ((int)Dallenex.Site.Info.Status.Link.Expire).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString());
                 System.Data.OleDb.OleDbDataReader reader = _Data.GetReader(sql);
                 while (reader.Read())
                 {
@@ -257,7 +257,7 @@ namespace Dallenex.Site.DAL.General
                 sql += " where [Link].[Status] = {0}";
                 sql += " and ([User].[Status] = {1} or [User].[Status] = {2} or [User].[Status] = {3})";
                 sql += " order by [Link].[Create] desc";
-                sql = String.Format(sql, 63.ToString(), 81.ToString(), 82.ToString(), 84.ToString());
+                sql = String.Format(sql, ((int)Dallenex.Site.Info.Status.Link.Error).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString());
                 System.Data.OleDb.OleDbDataReader reader = _Data.GetReader(sql);
                 while (reader.Read())
                 {
@@ -293,7 +293,7 @@ namespace Dallenex.Site.DAL.General
                 sql += " inner join [User] on [Link].[Author] = [User].[Unique])";
                 sql += " where [Link].[Status] = {0}";
                 sql += " and ([User].[Status] = {1} or [User].[Status] = {2} or [User].[Status] = {3})";
-                sql = String.Format(sql, 61.ToString(), 81.ToString(), 82.ToString(), 84.ToString());
+                sql = String.Format(sql, ((int)Dallenex.Site.Info.Status.Link.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString());
                 res = _Data.ExecuteScalar(sql);
                 if (res == null)
                     count = -1;

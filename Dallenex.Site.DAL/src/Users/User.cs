@@ -133,7 +133,7 @@ namespace Dallenex.Site.DAL.Users
                 string sql = "update [User] set";
                 sql += " [Status] = {0}";
                 sql += " where [Code] = '{1}'";
-                sql = String.Format(sql, 81.ToString(), Convert.ToSql(value));
+                sql = String.Format(sql, ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), Convert.ToSql(value));
                 int res = _Data.ExecuteNonQuery(sql);
                 if (res > 0)
                     return true;
@@ -292,7 +292,7 @@ namespace Dallenex.Site.DAL.Users
                 sql += " inner join [Ally] on [User].[From] = [Ally].[Unique])";
                 sql += " where ([User].[Status] = {0} or [User].[Status] = {1} or [User].[Status] = {2})";
                 sql += " and [User].[Unique] = {3}";
-                sql = String.Format(sql, 81.ToString(), 82.ToString(), 84.ToString(), unique.ToString());
+                sql = String.Format(sql, ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), unique.ToString());
                 System.Data.OleDb.OleDbDataReader reader = _Data.GetReader(sql);
                 if (reader.Read())
                 {
@@ -350,7 +350,7 @@ namespace Dallenex.Site.DAL.Users
                 sql += " where ([User].[Status] = {0} or [User].[Status] = {1} or [User].[Status] = {2})";
                 sql += " and [User].[Username] = '{3}'";
                 sql += " and [User].[Password] = '{4}'";
-                sql = String.Format(sql, 81.ToString(), 82.ToString(), 84.ToString(), Convert.ToSql(username), Convert.ToSql(password));
+                sql = String.Format(sql, ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), Convert.ToSql(username), Convert.ToSql(password));
                 System.Data.OleDb.OleDbDataReader reader = _Data.GetReader(sql);
                 if (reader.Read())
                 {
@@ -410,7 +410,7 @@ namespace Dallenex.Site.DAL.Users
                     sql += " and [User].[Email] = '{3}'";
                 if (type == Type.Code)
                     sql += " and [User].[Code] = '{3}'";
-                sql = String.Format(sql, 81.ToString(), 82.ToString(), 84.ToString(), Convert.ToSql(value));
+                sql = String.Format(sql, ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), Convert.ToSql(value));
                 System.Data.OleDb.OleDbDataReader reader = _Data.GetReader(sql);
                 if (reader.Read())
                 {
@@ -466,7 +466,7 @@ namespace Dallenex.Site.DAL.Users
                 sql += " inner join [Ally] on [User].[From] = [Ally].[Unique])";
                 sql += " where ([User].[Status] = {0} or [User].[Status] = {1} or [User].[Status] = {2})";
                 sql += " order by [User].[Create] desc";
-                sql = String.Format(sql, 81.ToString(), 82.ToString(), 84.ToString());
+                sql = String.Format(sql, ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString());
                 sql = Convert.ToPager(sql, length, number);
                 System.Data.OleDb.OleDbDataReader reader = _Data.GetReader(sql);
                 while (reader.Read())
@@ -518,7 +518,7 @@ namespace Dallenex.Site.DAL.Users
             {
                 sql = "select count(*) from [User]";
                 sql += " where ([Status] = {0} or [Status] = {1} or [Status] = {2})";
-                sql = String.Format(sql, 81.ToString(), 82.ToString(), 84.ToString());
+                sql = String.Format(sql, ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString());
                 res = _Data.ExecuteScalar(sql);
                 if (res == null)
                     count = -1;
