@@ -40,8 +40,8 @@ namespace Dallenex.Site.DAL.Blogs {
             try {
                 string cmdText = "insert into [Category] ([Unique], [Name], [Remark], [Status], [Create], [Modify]) values (";
                 // Text values sit inside single quotes and dates inside # (the Access date
-                // literal). Numbers go in bare. String.Format writes the dates in the current
-                // culture's format.
+                // literal). Numbers go in bare. String.Format writes the dates in the invariant
+                // culture's format, month first.
                 cmdText += "{0}, '{1}', '{2}', {3}, #{4}#, #{5}#)";
                 cmdText = String.Format(CultureInfo.InvariantCulture, cmdText, info.Unique, Convert.ToSql(info.Name), Convert.ToSql(info.Remark), info.Status.Unique, info.Create, info.Modify);
                 _Data.ExecuteNonQuery(cmdText);
@@ -143,7 +143,7 @@ namespace Dallenex.Site.DAL.Blogs {
         /// </summary>
         /// <returns>IList 集合</returns>
         public IList GetHideCategories() {
-            // Same query as GetCategories, filtered on the Hide status instead of Display.
+            // Same query as GetCategories, filtered on the Hide status instead of Normal.
             try {
                 IList infos = new ArrayList();
                 string cmdText = "select [Category].[Unique], [Category].[Name], [Category].[Create] from ([Category]";

@@ -113,7 +113,7 @@ namespace Dallenex.Site.DAL.General {
         /// </summary>
         /// <returns>IList 集合</returns>
         public IList GetBanners() {
-            // Returns every Available banner, not paged, whose author is Normal, Senior or Manage,
+            // Returns every Normal banner, not paged, whose author is Normal, Validation or Lock,
             // newest first. Only Unique, Title and Create are filled.
             try {
                 IList infos = new ArrayList();
@@ -145,7 +145,7 @@ namespace Dallenex.Site.DAL.General {
         /// </summary>
         /// <returns>IList 集合</returns>
         public IList GetExpireBanners() {
-            // Banners with the Stop status, same author filter. Access TOP may return more than 10
+            // Banners with the Expire status, same author filter. Access TOP may return more than 10
             // rows on a tie in Create.
             try {
                 IList infos = new ArrayList();

@@ -115,7 +115,7 @@ namespace Dallenex.Site.DAL.General {
         /// <param name="number">当前页码</param>
         /// <returns>IList 集合</returns>
         public IList GetNewses(long length, long number) {
-            // Lists Available news whose author has the Normal, Senior or Manage status, newest
+            // Lists Normal news whose author has the Normal, Validation or Lock status, newest
             // first. length is the page size and number is the page, starting at 1.
             try {
                 IList infos = new ArrayList();
@@ -184,7 +184,7 @@ namespace Dallenex.Site.DAL.General {
         /// </summary>
         /// <returns>IList 集合</returns>
         public IList GetExpireNewses() {
-            // Same as GetLastNewses but for news with the Stop status.
+            // Same as GetLastNewses but for news with the Expire status.
             try {
                 IList infos = new ArrayList();
                 string cmdText = "select top 10 [News].[Unique], [News].[Title], [News].[Create] from ([News]";
