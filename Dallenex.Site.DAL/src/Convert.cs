@@ -31,12 +31,12 @@ namespace Dallenex.Site.DAL {
             try {
                 // With length 20 and number 3, skip is 40.
                 long skip = (number - 1) * length;
-                string disValue = "select top " + length + " * from (" + value + ") derivedtbl";
+                string sql = "select top " + length + " * from (" + value + ") derivedtbl";
                 // Page 1 needs no skip clause, and so does any number of 0 or less. The inner
                 // query must select [Unique] and keep the same order by, or the wrong rows are
                 // skipped.
-                if (number > 1) disValue += " where [Unique] not in (select top " + skip + " [Unique] from (" + value + ") derivedtbl)";
-                return disValue;
+                if (number > 1) sql += " where [Unique] not in (select top " + skip + " [Unique] from (" + value + ") derivedtbl)";
+                return sql;
             } catch {
                 throw;
             }

@@ -740,11 +740,11 @@ namespace Dallenex.Site.DAL.Blogs
 				szSql += " and ([User].[Status] = {2} or [User].[Status] = {3} or [User].[Status] = {4})";
 				szSql += " and [Article].[Unique] = {5}";
 				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), unique.ToString());
-				object szData = _Data.ExecuteScalar(szSql);
+				object value = _Data.ExecuteScalar(szSql);
 				// ExecuteScalar gives null when no row matches, which includes an article that
 				// exists but fails the status filters; both report -1.
-				if (szData == null) return -1;
-				return long.Parse(szData.ToString());
+				if (value == null) return -1;
+				return long.Parse(value.ToString());
 			}
 			catch
 			{
@@ -768,10 +768,10 @@ namespace Dallenex.Site.DAL.Blogs
 				szSql += " and ([User].[Status] = {2} or [User].[Status] = {3} or [User].[Status] = {4})";
 				szSql += " and [Article].[Unique] = {5}";
 				szSql = string.Format(szSql, ((int)Dallenex.Site.Info.Status.Article.Normal).ToString(), ((int)Dallenex.Site.Info.Status.Article.Hide).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), unique.ToString());
-				object szData = _Data.ExecuteScalar(szSql);
+				object value = _Data.ExecuteScalar(szSql);
 				// As in GetReads, -1 means the article was not found or is filtered out by status.
-				if (szData == null) return -1;
-				return long.Parse(szData.ToString());
+				if (value == null) return -1;
+				return long.Parse(value.ToString());
 			}
 			catch
 			{

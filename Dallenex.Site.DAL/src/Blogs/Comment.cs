@@ -49,27 +49,27 @@ namespace Dallenex.Site.DAL.Blogs
 		public Dallenex.Site.Info.Blogs.Comment GetComment(long unique)
 		{
 			try {
-				Dallenex.Site.Info.Blogs.Comment tmpComment = new Dallenex.Site.Info.Blogs.Comment();
+				Dallenex.Site.Info.Blogs.Comment comment = new Dallenex.Site.Info.Blogs.Comment();
 				string strSql = "select [Comment].[Unique], [Comment].[Title], [Comment].[Content], [Comment].[Author] from ([Comment]";
 				strSql += " left join [User] on [Comment].[Author] = [User].[Unique])";
 				strSql += " where [Comment].[Unique] = {0}";
 				strSql = string.Format(strSql, unique.ToString());
 				OleDbDataReader dr = this._Data.GetReader(strSql);
 				while (dr.Read()) {
-					Dallenex.Site.Info.Users.User tmpAuthor = new Dallenex.Site.Info.Users.User();				
-					tmpAuthor.Unique = long.Parse(dr.GetValue(3).ToString());
-					tmpComment.Unique = long.Parse(dr.GetValue(0).ToString());
-					tmpComment.Title = dr.GetValue(1).ToString();
-					tmpComment.Content = dr.GetValue(2).ToString();
-					tmpComment.Author = tmpAuthor;
+					Dallenex.Site.Info.Users.User author = new Dallenex.Site.Info.Users.User();				
+					author.Unique = long.Parse(dr.GetValue(3).ToString());
+					comment.Unique = long.Parse(dr.GetValue(0).ToString());
+					comment.Title = dr.GetValue(1).ToString();
+					comment.Content = dr.GetValue(2).ToString();
+					comment.Author = author;
 				}
-				return tmpComment;
+				return comment;
 			} catch { throw; } finally { this._Data.CloseReader(); }
 		}
 		public IList GetComments(long article)
 		{
 			try {
-				IList txtComments = new ArrayList();
+				IList comments = new ArrayList();
 				string strSql = "select [Comment].[Unique], [Comment].[Title], [Comment].[Content], [Comment].[Author], [User].[Username], [Comment].[Visitor], [Comment].[Status], [Status].[Name], [Comment].[Create], [Comment].[Modify] from (([Comment]";
 				strSql += " inner join [Status] on [Comment].[Status] = [Status].[Unique])";
 				strSql += " left join [User] on [Comment].[Author] = [User].[Unique])";
@@ -80,30 +80,30 @@ namespace Dallenex.Site.DAL.Blogs
 				strSql = string.Format(strSql, ((int)Dallenex.Site.Info.Status.Comment.Hide).ToString(), ((int)Dallenex.Site.Info.Status.Comment.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString(), article.ToString());
 				OleDbDataReader dr = this._Data.GetReader(strSql);
 				while (dr.Read()) {
-					Dallenex.Site.Info.Blogs.Comment tmpComment = new Dallenex.Site.Info.Blogs.Comment();				
-					Dallenex.Site.Info.Users.User tmpAuthor = new Dallenex.Site.Info.Users.User();				
-					Dallenex.Site.Info.Status tmpStatus = new Dallenex.Site.Info.Status();				
-					tmpAuthor.Unique = long.Parse(dr.GetValue(3).ToString());
-					tmpAuthor.Username = dr.GetValue(4).ToString();
-					tmpStatus.Unique = long.Parse(dr.GetValue(6).ToString());
-					tmpStatus.Name = dr.GetValue(7).ToString();
-					tmpComment.Unique = long.Parse(dr.GetValue(0).ToString());
-					tmpComment.Title = dr.GetValue(1).ToString();
-					tmpComment.Content = dr.GetValue(2).ToString();
-					tmpComment.Author = tmpAuthor;
-					tmpComment.Visitor = dr.GetValue(5).ToString();
-					tmpComment.Status = tmpStatus;
-					tmpComment.Create = DateTime.Parse(dr.GetValue(8).ToString());
-					tmpComment.Modify = DateTime.Parse(dr.GetValue(9).ToString());
-					txtComments.Add(tmpComment);
+					Dallenex.Site.Info.Blogs.Comment comment = new Dallenex.Site.Info.Blogs.Comment();				
+					Dallenex.Site.Info.Users.User author = new Dallenex.Site.Info.Users.User();				
+					Dallenex.Site.Info.Status status = new Dallenex.Site.Info.Status();				
+					author.Unique = long.Parse(dr.GetValue(3).ToString());
+					author.Username = dr.GetValue(4).ToString();
+					status.Unique = long.Parse(dr.GetValue(6).ToString());
+					status.Name = dr.GetValue(7).ToString();
+					comment.Unique = long.Parse(dr.GetValue(0).ToString());
+					comment.Title = dr.GetValue(1).ToString();
+					comment.Content = dr.GetValue(2).ToString();
+					comment.Author = author;
+					comment.Visitor = dr.GetValue(5).ToString();
+					comment.Status = status;
+					comment.Create = DateTime.Parse(dr.GetValue(8).ToString());
+					comment.Modify = DateTime.Parse(dr.GetValue(9).ToString());
+					comments.Add(comment);
 				}
-				return txtComments;
+				return comments;
 			} catch { throw; } finally { this._Data.CloseReader(); }
 		}
 		public IList GetLastComments()
 		{
 			try {
-				IList txtComments = new ArrayList();
+				IList comments = new ArrayList();
 				string strSql = "select top 5 [Comment].[Article], [Comment].[Title], [Comment].[Content], [Comment].[Author], [User].[Username], [Comment].[Visitor] from ([Comment]";
 				strSql += " left join [User] on [Comment].[Author] = [User].[Unique])";
 				strSql += " where ([Comment].[Status] = {0} or [Comment].[Status] = {1})";
@@ -112,20 +112,20 @@ namespace Dallenex.Site.DAL.Blogs
 				strSql = string.Format(strSql, ((int)Dallenex.Site.Info.Status.Comment.Hide).ToString(), ((int)Dallenex.Site.Info.Status.Comment.Normal).ToString(), ((int)Dallenex.Site.Info.Status.User.Validation).ToString(), ((int)Dallenex.Site.Info.Status.User.Lock).ToString(), ((int)Dallenex.Site.Info.Status.User.Normal).ToString());
 				OleDbDataReader dr = this._Data.GetReader(strSql);
 				while (dr.Read()) {
-					Dallenex.Site.Info.Blogs.Comment tmpComment = new Dallenex.Site.Info.Blogs.Comment();				
-					Dallenex.Site.Info.Blogs.Article tmpArticle = new Dallenex.Site.Info.Blogs.Article();				
-					Dallenex.Site.Info.Users.User tmpAuthor = new Dallenex.Site.Info.Users.User();				
-					tmpArticle.Unique = long.Parse(dr.GetValue(0).ToString());
-					tmpAuthor.Unique = long.Parse(dr.GetValue(3).ToString());
-					tmpAuthor.Username = dr.GetValue(4).ToString();
-					tmpComment.Article = tmpArticle;
-					tmpComment.Title = dr.GetValue(1).ToString();
-					tmpComment.Content = dr.GetValue(2).ToString();
-					tmpComment.Author = tmpAuthor;
-					tmpComment.Visitor = dr.GetValue(5).ToString();
-					txtComments.Add(tmpComment);
+					Dallenex.Site.Info.Blogs.Comment comment = new Dallenex.Site.Info.Blogs.Comment();				
+					Dallenex.Site.Info.Blogs.Article article = new Dallenex.Site.Info.Blogs.Article();				
+					Dallenex.Site.Info.Users.User author = new Dallenex.Site.Info.Users.User();				
+					article.Unique = long.Parse(dr.GetValue(0).ToString());
+					author.Unique = long.Parse(dr.GetValue(3).ToString());
+					author.Username = dr.GetValue(4).ToString();
+					comment.Article = article;
+					comment.Title = dr.GetValue(1).ToString();
+					comment.Content = dr.GetValue(2).ToString();
+					comment.Author = author;
+					comment.Visitor = dr.GetValue(5).ToString();
+					comments.Add(comment);
 				}
-				return txtComments;
+				return comments;
 			} catch { throw; } finally { this._Data.CloseReader(); }
 		}
 		#endregion //获取评论
