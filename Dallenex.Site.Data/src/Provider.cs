@@ -103,7 +103,7 @@ namespace Dallenex.Site.Data
         }
         #endregion
 
-        #region Methods
+        #region Commands
 
         /// <summary>
         /// Execute a database non-query statement
